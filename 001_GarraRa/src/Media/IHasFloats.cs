@@ -1,0 +1,9 @@
+namespace GarraRa.Media
+{
+    public interface IHasFloats
+    {
+        float GetFloat(int index);
+        void SetFloat(int index, float value);
+        int GetDimensions();
+    }
+}

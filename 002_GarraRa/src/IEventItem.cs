@@ -1,0 +1,9 @@
+using System;
+
+namespace GarraRa
+	{
+	public interface IEventItem
+		{
+		event EventHandler ItemChanged;
+		}
+	}

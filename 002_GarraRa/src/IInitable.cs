@@ -1,0 +1,7 @@
+namespace GarraRa
+	{
+	public interface IInitable
+		{
+		void Init();
+		}
+	}

@@ -1,0 +1,9 @@
+using System;
+
+namespace GarraRa
+	{
+	public interface IMyDisposable : IDisposable
+		{
+		event EventHandler BeforeDispose;
+		}
+	}

@@ -1,0 +1,24 @@
+using System.IO;
+using GarraRa.Props;
+
+namespace GarraRa.IO
+	{
+	public class SymeLio : NorbeTra
+		{
+		FileInfo m_fileInfo;
+
+		public SymeLio(int elementTypeID, FileInfo fileInfo)
+			: base(elementTypeID, fileInfo)
+			{
+			m_fileInfo = fileInfo;
+			}
+
+		public FileInfo FileInfo
+			{
+			get
+				{
+				return m_fileInfo;
+				}
+			}
+		}
+	}

@@ -1,0 +1,4 @@
+namespace GarraRa
+	{
+	public delegate void ItemEventHandler<T>(object sender, ItemEventArgs<T> e);
+	}

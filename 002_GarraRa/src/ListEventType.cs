@@ -1,0 +1,11 @@
+namespace GarraRa
+	{
+	public enum ListEventType
+		{
+		ItemAdded,
+		ItemRemoved,
+		ItemChanged,
+		BeginUpdate,
+		EndUpdate,
+		}
+	}

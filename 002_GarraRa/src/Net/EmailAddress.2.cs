@@ -1,0 +1,16 @@
+namespace GarraRa.Net
+{
+    public enum EmailAddressType
+    {
+        Orig,
+        To,
+        CC,
+        BCC
+    }
+
+    public enum SendStatus
+    {
+        Ok,
+        Cancel
+    }
+}

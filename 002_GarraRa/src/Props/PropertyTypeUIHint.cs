@@ -1,0 +1,17 @@
+namespace GarraRa.Props
+{
+    public enum PropertyTypeUIHint
+    {
+        None,
+
+        DropDown,
+
+        TrackBar,
+
+        NumericUpDown,
+
+        Label,
+
+        TextBox
+    }
+}

@@ -1,0 +1,4 @@
+namespace GarraRa.UI.Actions
+{
+    public delegate void ActionExecuteHandler(Action sender, object data);
+}

@@ -1,0 +1,4 @@
+namespace GarraRa.UI.Actions
+{
+    public delegate void ActionUpdateHandler(Action sender);
+}

@@ -1,0 +1,4 @@
+namespace GarraRa.UI.Controls
+{
+    public delegate void IndexedEventHandler(object sender, IndexedEventArgs args);
+}

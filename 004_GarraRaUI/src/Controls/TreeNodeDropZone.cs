@@ -1,0 +1,9 @@
+namespace GarraRa.UI.Controls
+{
+    enum TreeNodeDropZone
+    {
+        None,
+        Before,
+        After
+    }
+}

@@ -1,0 +1,8 @@
+namespace GarraRa.UI.Dialogs
+{
+    public interface IDialog
+    {
+        bool Validiate(UserMessageList userMessages);
+        void ClosingDialog(bool applyChanges);
+    }
+}

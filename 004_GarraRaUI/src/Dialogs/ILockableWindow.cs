@@ -1,0 +1,7 @@
+namespace GarraRa.UI.Dialogs
+{
+    public interface ILockableWindow
+    {
+        bool Locked { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace GarraRa.UI.Dialogs
+{
+    public enum MessageType
+    {
+        Info, Warning, Error, Help, Question
+    }
+}

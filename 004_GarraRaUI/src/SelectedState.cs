@@ -1,0 +1,11 @@
+namespace GarraRa.UI
+{
+    public enum SelectedState
+    {
+        None,
+
+        Part,
+
+        Full
+    }
+}

@@ -1,0 +1,12 @@
+namespace GarraRa.UI
+{
+	public enum UIStyle
+	{
+        BlackOrange,
+		Default = BlackOrange,
+
+        Gray,
+        
+        Custom
+    }
+}
