@@ -41,7 +41,7 @@ namespace GarraRa
 
                 for (Type t = obj.GetType(); t.Assembly != objAsm; t = t.BaseType)
                 {
-                    foreach (PropertyInfo prop in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty))
+                    foreach (PropertyInfo prop in t.GetProperties(BindingFlags.Instance | BindingFlags.Public | BindingFlags.GetProperty | BindingFlags.DeclaredOnly))
                     {
                         if (prop.GetIndexParameters().Length == 0)
                         {
@@ -50,7 +50,8 @@ namespace GarraRa
                         }
                     }
 
-                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public))
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
+)
                     {
                         object fieldObj = field.GetValue(obj);
                         TryInit(fieldObj, true);

@@ -37,9 +37,9 @@ namespace GarraRa.Diagnostics
                     log.WriteLine(line);
                 }
                 log.WriteLine(p.StandardError.ReadToEnd());
-                if (p.ExitCode != 0) {
-                    returnValue = p.ExitCode;
-                }
+                p.WaitForExit();
+                returnValue = p.ExitCode;
+
                 log.WriteLine("");
             } finally {
                 if (!p.HasExited) {

@@ -161,7 +161,9 @@ namespace GarraRa.IO
 		/// <param name="s">The s.</param>
 		public void WriteLine(LogType logType, string s)
 		{
+			System.Diagnostics.Debug.WriteLine(LogItem.ToString(logType, s));
 		}
+
 	}
 
 	/// <summary>

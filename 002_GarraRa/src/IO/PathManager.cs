@@ -12,13 +12,13 @@ namespace GarraRa.IO
 		{
 			string corpApp = Path.Combine(vendorName, applicationName);
 			m_pathes = new string[Enum.GetValues(typeof(PathType)).Length];
-			m_pathes[(int)PathType.Process] = Path.GetDirectoryName(Process.GetCurrentProcess()
+			m_pathes[(int)PathType.OwnProgramFiles] = Path.GetDirectoryName(Process.GetCurrentProcess()
 				.MainModule.FileName);
-			m_pathes[(int)PathType.Common] = Path.Combine(Environment.GetFolderPath(
+			m_pathes[(int)PathType.CommonApplicationData] = Path.Combine(Environment.GetFolderPath(
 				Environment.SpecialFolder.CommonApplicationData), corpApp);
-			m_pathes[(int)PathType.Local] = Path.Combine(Environment.GetFolderPath(
+			m_pathes[(int)PathType.LocalApplicationData] = Path.Combine(Environment.GetFolderPath(
 				Environment.SpecialFolder.LocalApplicationData), corpApp);
-			m_pathes[(int)PathType.User] = Path.Combine(Environment.GetFolderPath(
+			m_pathes[(int)PathType.MyDocuments] = Path.Combine(Environment.GetFolderPath(
 				Environment.SpecialFolder.Personal), applicationName);
 		}
 
@@ -34,7 +34,8 @@ namespace GarraRa.IO
 				path = Path.Combine(path, subFolderName);
 			}
 
-			if (!Directory.Exists(path)) {
+			if (createPath && !Directory.Exists(path)) {
+
 				Directory.CreateDirectory(path);
 			}
 			return path;

@@ -60,6 +60,12 @@ namespace GarraRa.Media {
 			SetCurrentUnit(UnitClass.Rotation, GetUnit(UnitType.Degree));
 			SetCurrentUnit(UnitClass.Factor, GetUnit(UnitType.Factor));
 			SetCurrentUnit(UnitClass.Time, GetUnit(UnitType.Second));
+			SetCurrentUnit(UnitClass.Frequency, GetUnit(UnitType.Hertz));
+			SetCurrentUnit(UnitClass.Brightness, GetUnit(UnitType.Lumen));
+			SetCurrentUnit(UnitClass.Quantity, GetUnit(UnitType.Quantity));
+			SetCurrentUnit(UnitClass.Speed, GetUnit(UnitType.MeterPerSecond));
+			SetCurrentUnit(UnitClass.RotationSpeed, GetUnit(UnitType.RotationsPerMinute));
+
 		}
 
 		public event EventHandler UnitChanged;

@@ -177,7 +177,9 @@ namespace GarraRa.Props {
 			lock(SyncRoot) {
 				var disposingElement = ((ElementInfo)sender).Owner;
 				var elements = m_next.ToArray();
+				Array.Reverse(elements);
 				m_next.Clear();
+
 
 				foreach(var element in elements) {
 					if(!ReferenceEquals(element, disposingElement)) {

@@ -221,7 +221,9 @@ namespace GarraRa.Props
 
                 if (m_recursive)
                 {
+                    element.Properties.Children.Change -= SourceChange;
                     element.Properties.Children.Change += SourceChange;
+
 
                     foreach (IElement e in element.Properties.Children)
                         this.AddElementsIfCheckOk(e);

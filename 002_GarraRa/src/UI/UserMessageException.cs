@@ -2,7 +2,7 @@
  * Wraps user-facing messages in an exception: every constructor chains to the two-argument one,
  * which takes the exception text from the first message and starts the message list with it.
  */
-using GarraRa.BaseTypes;
+
 
 namespace GarraRa.UI
 {

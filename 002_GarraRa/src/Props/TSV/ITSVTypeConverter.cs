@@ -2,8 +2,6 @@ using System;
 using System.IO;
 
 using GarraRa.Media;
-using GarraRa.Media.Absolute;
-using GarraRa.Media.Relative;
 
 namespace GarraRa.Props.TSV
 {

@@ -52,9 +52,9 @@ namespace GarraRa.Props.TSV
 
                 if (dest.PropertyType.UnitClass != UnitClass.None && unitManager != null)
                 {
-                    // The unboxing cast succeeds only for a float value. Any exception here or in
-                    // ChangeType is caught below, which leaves dest unchanged and returns Error.
-                    value = unitManager.FromUiUnit(dest.PropertyType.UnitClass, (float)value);
+                    // Any exception here or in ChangeType is caught below, which leaves dest
+                    // unchanged and returns Error.
+                    value = unitManager.FromUiUnit(dest.PropertyType.UnitClass, Convert.ToSingle(value));
                 }
 
                 dest.Value = value;
@@ -81,7 +81,8 @@ namespace GarraRa.Props.TSV
             {
                 if (source.PropertyType.UnitClass != UnitClass.None && unitManager != null)
                 {
-                    value = unitManager.ToUiUnit(source.PropertyType.UnitClass, (float)value);
+                    value = unitManager.ToUiUnit(source.PropertyType.UnitClass, Convert.ToSingle(value));
+
                 }
 
                 work = Convert.ToString(value);
