@@ -35,7 +35,10 @@ namespace GarraRa.Tests.Core
                 PropertyType.AddPropertyType(PropertyTypeAttribute.GetAttribute(p).GetPropertyType((int)p));
         }
 
+        public static void Register() { }
+
         public static Lamp Group(string title) { return new Lamp(GroupType, title); }
+
 
         public Lamp(string title) : this(LampType, title) { }
 
