@@ -50,8 +50,7 @@ namespace GarraRa
                         }
                     }
 
-                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly)
-)
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly))
                     {
                         object fieldObj = field.GetValue(obj);
                         TryInit(fieldObj, true);

@@ -293,7 +293,7 @@ namespace GarraRa.StickMAker.Core
 			{
 				// 4096*1024 = 4,194,304 bytes per chunk.
 				byte[] buffer = new byte[4096*1024];
-				StreamUtils.Copy(dataStream, m_targetStream, buffer, new ProgressHandler(ProgressChanged), TimeSpan.FromSeconds(1), this, "CopyProgress");
+				StreamUtils.Copy(dataStream, m_targetStream, buffer, new ProgressHandler(ProgressChanged), TimeSpan.FromSeconds(1), this, "CopyProgress", m_totalSizeBytes);
 
 				// A cancel requested after the last progress report still ends as Canceled, and
 				// the drive is then not ejected.

@@ -39,7 +39,6 @@ namespace GarraRa.Diagnostics
                 log.WriteLine(p.StandardError.ReadToEnd());
                 p.WaitForExit();
                 returnValue = p.ExitCode;
-
                 log.WriteLine("");
             } finally {
                 if (!p.HasExited) {

@@ -163,7 +163,6 @@ namespace GarraRa.IO
 		{
 			System.Diagnostics.Debug.WriteLine(LogItem.ToString(logType, s));
 		}
-
 	}
 
 	/// <summary>

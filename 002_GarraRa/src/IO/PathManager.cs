@@ -35,7 +35,6 @@ namespace GarraRa.IO
 			}
 
 			if (createPath && !Directory.Exists(path)) {
-
 				Directory.CreateDirectory(path);
 			}
 			return path;

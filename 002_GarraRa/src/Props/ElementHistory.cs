@@ -180,7 +180,6 @@ namespace GarraRa.Props {
 				Array.Reverse(elements);
 				m_next.Clear();
 
-
 				foreach(var element in elements) {
 					if(!ReferenceEquals(element, disposingElement)) {
 						m_next.Push(element);

@@ -224,7 +224,6 @@ namespace GarraRa.Props
                     element.Properties.Children.Change -= SourceChange;
                     element.Properties.Children.Change += SourceChange;
 
-
                     foreach (IElement e in element.Properties.Children)
                         this.AddElementsIfCheckOk(e);
                 }

@@ -3,7 +3,6 @@
  * which takes the exception text from the first message and starts the message list with it.
  */
 
-
 namespace GarraRa.UI
 {
     public class UserMessageException : System.Exception

@@ -123,7 +123,6 @@ namespace GarraRa.Tests.Core
             var supervisor = new Supervisor();
             b.Properties.ChangeSupervisor = supervisor;
 
-
             merger.Value = 50f;
             Assert.Equal(50f, a.Dimmer);
             Assert.Equal(50f, merger.Value);

@@ -39,7 +39,6 @@ namespace GarraRa.Tests.Core
 
         public static Lamp Group(string title) { return new Lamp(GroupType, title); }
 
-
         public Lamp(string title) : this(LampType, title) { }
 
         Lamp(int type, string title) : base(type)

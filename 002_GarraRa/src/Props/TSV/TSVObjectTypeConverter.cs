@@ -82,7 +82,6 @@ namespace GarraRa.Props.TSV
                 if (source.PropertyType.UnitClass != UnitClass.None && unitManager != null)
                 {
                     value = unitManager.ToUiUnit(source.PropertyType.UnitClass, Convert.ToSingle(value));
-
                 }
 
                 work = Convert.ToString(value);
