@@ -89,17 +89,17 @@ namespace GarraRa.UI
             switch (m_currentStyle)
             {
                 case UIStyle.BlackOrange:
-                    json = Resources.BlackOrangeStyle;
+                    json = Properties.Resources.BlackOrangeStyle;
                     break;
 
                 case UIStyle.Gray:
-                    json = Resources.GrayStyle;
+                    json = Properties.Resources.GrayStyle;
                     break;
 
                 // Any enum value other than the two known styles is treated as BlackOrange.
                 default:
                     m_currentStyle = UIStyle.BlackOrange;
-                    json = Resources.BlackOrangeStyle;
+                    json = Properties.Resources.BlackOrangeStyle;
                     break;
             }
 
@@ -155,7 +155,7 @@ namespace GarraRa.UI
             EditControlBackgroundFocusedColor = Color.FromArgb(-15104512);
             EditControlBackgroundColorDisabled = Color.FromArgb(-15387377);
             EditControlBorderColor = Color.FromArgb(-13959424);
-            EditControlTextColor = Color.FromArgb(0x00FFFFFF);
+            EditControlTextColor = Color.FromArgb(-1);
             EditControlMultiValuesBackgroundColorForeground = Color.FromArgb(-14910455);
 
             // An empty array means no selected-border pens are created; GeneratePensAndBrushes

@@ -18,6 +18,9 @@ namespace GarraRa.UI
         Help,
 
         [MyDescription("Question")]
-        Question
+        Question,
+
+        [MyDescription("Message")]
+        Message
     }
 }

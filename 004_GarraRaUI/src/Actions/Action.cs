@@ -6,9 +6,6 @@ using GarraRa.UI.Controls;
 
 namespace GarraRa.UI.Actions
 {
-	public delegate void ActionExecuteHandler(Action action, object data);
-	public delegate void ActionUpdateHandler(Action action);
-
 	public class Action
 	{
 		public Action(Enum actionID, string shortText) : this(actionID, null, shortText, shortText, shortText, null, Keys.None, null, null) 

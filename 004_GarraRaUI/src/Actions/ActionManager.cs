@@ -401,7 +401,7 @@ namespace GarraRa.UI.Actions
 			{
 
 
-			case ListEventType.Add:
+			case ListEventType.ItemAdded:
 				if (item is ToolStripItem)
 				{
 					((ToolStripItem) item).Click += m_clickHandler;
@@ -412,7 +412,7 @@ namespace GarraRa.UI.Actions
 				}
 				m_owner.UpdateControl (item);
 				break;
-			case ListEventType.Remove:
+			case ListEventType.ItemRemoved:
 				if (item is ToolStripItem)
 				{
 					((ToolStripItem) item).Click -= m_clickHandler;

@@ -10,8 +10,6 @@ using System.Windows.Forms;
 
 namespace GarraRa.UI.Controls
 {
-    public delegate void ButtonClickedDelegate(object sender, ButtonType button);
-
     public partial class Buttons : UserControl
     {
         private Button _acceptButton;

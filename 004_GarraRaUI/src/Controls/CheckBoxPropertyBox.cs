@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using GarraRa.Props;
+using GarraRa.UI.Controls.PropertyControls;
 
 namespace GarraRa.UI.Controls
 {

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GarraRa.Props;
+using GarraRa.UI.Controls.PropertyControls;
 
 namespace GarraRa.UI.Controls
 {

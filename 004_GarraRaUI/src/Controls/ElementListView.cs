@@ -363,7 +363,7 @@ namespace GarraRa.UI.Controls
             }
             switch (e.EventType)
             {
-                case ListEventType.Added:
+                case ListEventType.ItemAdded:
                     if (m_items.ContainsKey(e.Item))
                     {
                         return;
@@ -379,7 +379,7 @@ namespace GarraRa.UI.Controls
                     }
                     RegisterElement(e.Item, addIndex);
                     break;
-                case ListEventType.Deleted:
+                case ListEventType.ItemRemoved:
                     if (m_items.ContainsKey(e.Item))
                     {
                         UnregisterElement(e.Item);

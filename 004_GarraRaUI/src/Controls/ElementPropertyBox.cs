@@ -8,7 +8,7 @@ using GarraRa.UI.Resources;
 
 namespace GarraRa.UI.Controls
 {
-    public class ElementPropertyBox : Control
+    public class ElementPropertyBox : Control, IHistoryWindow
     {
         private List<IElement> m_currentElements = new List<IElement>();
         private EventHandler m_elementBeforeDispose;

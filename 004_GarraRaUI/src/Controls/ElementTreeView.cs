@@ -678,10 +678,10 @@ namespace GarraRa.UI.Controls
 						UnregisterTree(e.Item, true);
 					break;
 
-				case ListEventType.SortingBegin:
+				case ListEventType.BeginUpdate:
 					BeginUpdateEx();
 					break;
-				case ListEventType.SortingEnd:
+				case ListEventType.EndUpdate:
 					if (m_updating > 0)
 						EndUpdateEx();
 					break;

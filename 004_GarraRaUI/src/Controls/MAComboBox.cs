@@ -259,7 +259,7 @@ namespace GarraRa.UI.Controls {
 			m_needDropDownRefill = true;
 			// When the selected object is removed, assigning the current index again re-runs the
 			// clamp and re-reads m_items at that position, then raises the change events.
-			if(e.EventType == ListEventType.Remove && m_selectedItem == e.Item) { SelectedIndex = SelectedIndex; }
+			if(e.EventType == ListEventType.ItemRemoved && m_selectedItem == e.Item) { SelectedIndex = SelectedIndex; }
 		}
 
 		void ItemClick(object sender, EventArgs e) {

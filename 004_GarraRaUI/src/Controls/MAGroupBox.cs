@@ -15,15 +15,15 @@ namespace GarraRa.UI.Controls {
 		/// <summary> Creates a new <see cref="MAGroupBox" />. </summary>
 		public MAGroupBox () {
 			//Set colors correctly
-			BackColor = GarraRa.UI.Controls.MAColorTable.BackgroundColor;
-			ForeColor = GarraRa.UI.Controls.MAColorTable.ForeColor;
+			BackColor = GarraRa.UI.MAColorTable.BackgroundColor;
+			ForeColor = GarraRa.UI.MAColorTable.ForeColor;
 		}
 
 		/// <summary> Paints the background. </summary>
 		/// <param name="pevent">A <see cref="PaintEventArgs" /> containing the event data.</param>
 		protected override void OnPaintBackground(PaintEventArgs pevent) {
 			Graphics g = pevent.Graphics;
-			g.Clear(GarraRa.UI.Controls.MAColorTable.BackgroundColor);
+			g.Clear(GarraRa.UI.MAColorTable.BackgroundColor);
 		}
 
 		/// <summary> Raises the paint event. </summary>
@@ -40,7 +40,7 @@ namespace GarraRa.UI.Controls {
 			drawRect.Y += 6;
 			drawRect.Width -= 1;
 			drawRect.Height -= 7;
-			GraphicTools.DrawRoundedRectangle(g, drawRect, 10, GarraRa.UI.Controls.MAColorTable.BorderPen);
+			GraphicTools.DrawRoundedRectangle(g, drawRect, 10, GarraRa.UI.MAColorTable.BorderPen);
 			
 			//Draw text
 			drawRect = baseRect;
@@ -48,7 +48,7 @@ namespace GarraRa.UI.Controls {
 			drawRect.Width -= 4;
 			// Passing a background color fills the area behind the text, which blanks out the
 			// border line where the caption sits.
-			TextRenderer.DrawText(g, this.Text, this.Font, drawRect, GarraRa.UI.Controls.MAColorTable.ForeColor, GarraRa.UI.Controls.MAColorTable.BackgroundColor, TextFormatFlags.SingleLine);
+			TextRenderer.DrawText(g, this.Text, this.Font, drawRect, GarraRa.UI.MAColorTable.ForeColor, GarraRa.UI.MAColorTable.BackgroundColor, TextFormatFlags.SingleLine);
 		}
 	}
 }

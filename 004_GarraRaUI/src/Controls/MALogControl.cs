@@ -194,7 +194,7 @@ namespace GarraRa.UI.Controls
 					{
 						LogItem logItem = logItems[i];
 						string txt;
-						if (logItem.LogType == LogType.Line)
+						if (logItem.LogType == LogType.Divider)
 							txt = "-";
 						else
 							txt = logItem.ToString();
@@ -210,7 +210,7 @@ namespace GarraRa.UI.Controls
 							color = Color.Red;
 						else if (logItem.LogType == LogType.Warning)
 							color = Color.Yellow;
-						else if (logItem.LogType == LogType.Line)
+						else if (logItem.LogType == LogType.Divider)
 						{
 							drawText = false;
 							using(Pen pen = new Pen(ForeColor))

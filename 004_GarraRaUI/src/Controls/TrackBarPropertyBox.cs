@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using GarraRa.Media;
 using GarraRa.Props;
+using GarraRa.UI.Controls.PropertyControls;
 
 namespace GarraRa.UI.Controls
 {

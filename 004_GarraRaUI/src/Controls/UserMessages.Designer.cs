@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using GarraRa.Media;
-using GarraRa.Media.Layouts;
-using GarraRa.UI.Docking;
-using GarraRa.UI.MainWindow;
-using GarraRa.UI.Media.Layouts;
 using GarraRa.UI.Resources;
 
 namespace GarraRa.UI.Controls

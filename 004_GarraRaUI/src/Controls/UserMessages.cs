@@ -2,10 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GarraRa.Media;
-using GarraRa.Media.Layouts;
-using GarraRa.UI.Docking;
-using GarraRa.UI.MainWindow;
-using GarraRa.UI.Media.Layouts;
 using GarraRa.UI.Resources;
 
 namespace GarraRa.UI.Controls

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GarraRa.Media;
 using GarraRa.Props;
+using GarraRa.UI.Controls.PropertyControls;
 
 namespace GarraRa.UI.Controls
 {

@@ -49,7 +49,7 @@ namespace GarraRa.UI.Dialogs {
       if (DialogResult == System.Windows.Forms.DialogResult.OK) {
         string userName = Username;
         if (string.IsNullOrEmpty(userName)) {
-          UserMessageBox.Show(this, new UserMessage(MessageType.Message, "Please enter or select a username."), GarraRa.UI.Controls.ButtonType.Ok);
+          UserMessageBox.Show(this, new UserMessage(GarraRa.UI.MessageType.Message, "Please enter or select a username."), GarraRa.UI.Controls.ButtonType.Ok);
           // Cancelling the close keeps the dialog open for correction, and base OnClosing is
           // skipped in that case.
           e.Cancel = true;
@@ -130,7 +130,7 @@ namespace GarraRa.UI.Dialogs {
       this.txtUserName.MultiValues = false;
       this.txtUserName.Name = "txtUserName";
       this.txtUserName.ReadOnly = false;
-      this.txtUserName.RoundedCorners = GarraRa.Corner.All;
+      this.txtUserName.RoundedCorners = GarraRa.UI.Corner.All;
       this.txtUserName.Size = new System.Drawing.Size(237, 22);
       this.txtUserName.TabIndex = 1;
       // 
@@ -143,7 +143,7 @@ namespace GarraRa.UI.Dialogs {
       this.txtPassword.MultiValues = false;
       this.txtPassword.Name = "txtPassword";
       this.txtPassword.ReadOnly = false;
-      this.txtPassword.RoundedCorners = GarraRa.Corner.All;
+      this.txtPassword.RoundedCorners = GarraRa.UI.Corner.All;
       this.txtPassword.Size = new System.Drawing.Size(237, 22);
       this.txtPassword.TabIndex = 2;
       // 

@@ -133,15 +133,15 @@ namespace GarraRa.UI.Dialogs {
     public static DialogResult Show(IWin32Window owner, Exception ex) {
       UserMessageException umex = ex as UserMessageException;
       if (umex == null)
-        umex = new UserMessageException(MessageType.Error, "There occurred an unknown error: " + ex.Message, ex);
+        umex = new UserMessageException(GarraRa.UI.MessageType.Error, "There occurred an unknown error: " + ex.Message, ex);
       return Show(owner, umex.UserMessages, ButtonType.Ok);
     }
 
-    public static DialogResult Show(IWin32Window owner, MessageType messageType, string text) {
+    public static DialogResult Show(IWin32Window owner, GarraRa.UI.MessageType messageType, string text) {
       return Show(owner, messageType, text, ButtonType.Ok);
     }
 
-    public static DialogResult Show(IWin32Window owner, MessageType messageType, string text, ButtonType buttons) {
+    public static DialogResult Show(IWin32Window owner, GarraRa.UI.MessageType messageType, string text, ButtonType buttons) {
       return Show(owner, new UserMessage(messageType, text), buttons);
     }
 
@@ -221,7 +221,7 @@ namespace GarraRa.UI.Dialogs {
       // type stays Message. With mixed types, for example one Error and one Message, equalType
       // turns false and the designer title "Notice" stays, with no icon.
       bool equalType = true;
-      MessageType messageType = MessageType.Message;
+      GarraRa.UI.MessageType messageType = GarraRa.UI.MessageType.Message;
       if (Messages.Count >= 1)
         messageType = Messages[0].MessageType;
       if (Messages.Count > 1) {
@@ -234,12 +234,12 @@ namespace GarraRa.UI.Dialogs {
       }
 
       if (equalType) {
-        this.Text = messageType.GetName();
+        this.Text = MyDescriptionAttribute.GetName(messageType);
         Bitmap image = SharedImages.GetImage(ToolImageSize._16, messageType) as Bitmap;
         // The icon appears only when an image exists for the type and is a Bitmap; otherwise
         // ShowIcon stays false.
         if (image != null) {
-          this.Icon = image.ToIcon();
+          this.Icon = DrawingTools.ToIcon(image);
           this.ShowIcon = true;
         }
       }
@@ -259,7 +259,7 @@ namespace GarraRa.UI.Dialogs {
     private void butButtons_ButtonClicked(object sender, ButtonType button) {
       // The clicked ButtonType's value is cast straight to DialogResult; setting it closes the
       // modal form with that result.
-      this.DialogResult = (DialogResult)button.GetValue();
+      this.DialogResult = (DialogResult)MyInfoAttribute.GetValue(button);
     }
 
     /// <summary>

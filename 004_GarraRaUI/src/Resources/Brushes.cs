@@ -4,7 +4,6 @@ namespace GarraRa.UI.Resources
     using System.Drawing;
     using Microsoft.Win32;
     using Newtonsoft.Json;
-    using GarraRa.UI.GUIHelper;
 
 
     public static class Brushes

@@ -459,7 +459,7 @@ namespace GarraRa.UI.Resources
 
 			switch (messageType)
 			{
-				case MessageType.Information:
+				case MessageType.Info:
 				{
 					ret = GetImage(size, Images.MAIMG_DIALOG_INFO);
 					break;

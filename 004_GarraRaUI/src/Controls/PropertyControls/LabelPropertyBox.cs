@@ -129,7 +129,7 @@ namespace GarraRa.UI.Controls.PropertyControls
         {
             public override bool CanHandle(PropertyType propertyType)
             {
-                return propertyType.UiHint == PropertyTypeUIHint.ReadOnly;
+                return propertyType.UiHint == PropertyTypeUIHint.Label;
             }
 
             public override PropertyItemControlBase CreateControl(PropertyType propertyType, int width, bool showLabel)

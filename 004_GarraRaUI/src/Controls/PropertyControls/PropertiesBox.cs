@@ -5,7 +5,6 @@ namespace GarraRa.UI.Controls.PropertyControls
     using System.Collections.Generic;
     using GarraRa;
     using GarraRa.UI.Controls;
-    using GarraRa.UI.GUIHelper;
     using GarraRa.UI.Resources;
     using GarraRa.Media;
     using GarraRa.Props;
@@ -101,7 +100,7 @@ namespace GarraRa.UI.Controls.PropertyControls
         {
             switch (e.EventType)
             {
-                case ListEventType.AddItem:
+                case ListEventType.ItemAdded:
                 {
                     PropertyItemControlBase control;
                     if (m_controls.ContainsKey(e.Item.PropertyType))
@@ -121,7 +120,7 @@ namespace GarraRa.UI.Controls.PropertyControls
                     break;
                 }
                 
-                case ListEventType.RemoveItem:
+                case ListEventType.ItemRemoved:
                 {
                     if (m_controls.ContainsKey(e.Item.PropertyType))
                     {

@@ -2,9 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using GarraRa.Props;
-using GarraRa.UI.Drawing2D;
 using GarraRa.Media;
-using GarraRa.Media.Effects.Common;
 
 namespace GarraRa.UI.Controls.PropertyControls
 {
@@ -24,7 +22,7 @@ namespace GarraRa.UI.Controls.PropertyControls
             public override bool CanHandle(PropertyType propertyType)
             {
                 var t = propertyType.ValueType;
-                return propertyType.UiHint == PropertyTypeUIHint.Slider
+                return propertyType.UiHint == PropertyTypeUIHint.TrackBar
                     && (t == typeof (int) || t == typeof(float) || t.IsEnum);
             }
 

@@ -2,7 +2,7 @@ namespace GarraRa.Props
 {
     using System.Reflection;
     using GarraRa.UI.Resources;
-    using GarraRa.UI.Resources.SharedImages;
+    using Images = GarraRa.UI.Resources.SharedImages.Images;
 
     public class BooleanPropertyItem : BoundPropertyItem, IHasImage
     {

@@ -2,7 +2,7 @@ namespace GarraRa.Props
 {
     using System;
     using GarraRa;
-    using GarraRa.UI.Resources.SharedImages;
+    using Images = GarraRa.UI.Resources.SharedImages.Images;
 
     public class BooleanPropertyTypeAttribute : PropertyTypeAttribute
     {

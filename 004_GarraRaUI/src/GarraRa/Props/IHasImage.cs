@@ -1,6 +1,6 @@
 namespace GarraRa.Props
 {
-    using GarraRa.UI.Resources.SharedImages;
+    using Images = GarraRa.UI.Resources.SharedImages.Images;
 
     public interface IHasImage
     {
