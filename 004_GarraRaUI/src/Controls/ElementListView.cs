@@ -206,7 +206,7 @@ namespace GarraRa.UI.Controls
                 foreach (var item in items)
                 {
                     ListViewItem listViewItem = (ListViewItem)item;
-                    listViewItem.Selected = listViewItem != matchedItem;
+                    listViewItem.Selected = listViewItem == matchedItem;
                 }
                 if (matchedItem != null)
                 {

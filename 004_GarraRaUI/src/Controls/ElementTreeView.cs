@@ -528,7 +528,7 @@ namespace GarraRa.UI.Controls
 				var imageKey = item.Properties.ImageName;
 				if (string.IsNullOrEmpty(imageKey))
 					imageKey = item.Properties.ElementType.ImageName;
-				treeNode.ImageKey = imageKey;
+				treeNode.ImageKey = imageKey ?? "";
 			}
 			else
 				treeNode.ImageKey = SharedImages.AddImage(cacheImage);

@@ -300,7 +300,7 @@ namespace GarraRa.UI.Controls {
 				// rather than clamped, so the wheel stops at either end.
 				int index = SelectedIndex - e.Delta / 120;
 				if(index >= 0 && index < m_items.Count) { SelectedIndex = index; }
-				((HandledMouseEventArgs)e).Handled = true;
+				if (e is HandledMouseEventArgs) ((HandledMouseEventArgs)e).Handled = true;
 			}
 		}
 

@@ -439,7 +439,7 @@ namespace GarraRa.UI.Controls
 				}
 				
 				GoUp (e.Delta / delta);
-				((HandledMouseEventArgs)e).Handled = true;
+				if (e is HandledMouseEventArgs) ((HandledMouseEventArgs)e).Handled = true;
 			}
 		}
 		

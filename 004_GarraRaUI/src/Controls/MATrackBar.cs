@@ -220,7 +220,7 @@ namespace GarraRa.UI.Controls
 
                 Value = Value + ((decimal)e.Delta / factor) * m_increment;
 
-                ((HandledMouseEventArgs)e).Handled = true;
+                if (e is HandledMouseEventArgs) ((HandledMouseEventArgs)e).Handled = true;
             }
         }
 

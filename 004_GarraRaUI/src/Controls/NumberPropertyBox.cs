@@ -118,8 +118,8 @@ namespace GarraRa.UI.Controls
                     UnitManager manager = UnitManager.GlobalManager;
 
                     // Convert the min max kUnit values to the display kUnit.
-                    m_numericUpDown.Minimum = min != null ? (decimal)manager.ToUiUnit(PropertyType.UnitClass, (float)min) : decimal.MinValue;
-                    m_numericUpDown.Maximum = max != null ? (decimal)manager.ToUiUnit(PropertyType.UnitClass, (float)max) : decimal.MaxValue;
+                    m_numericUpDown.Minimum = min != null ? (decimal)manager.ToUiUnit(PropertyType.UnitClass, Convert.ToSingle(min)) : decimal.MinValue;
+                    m_numericUpDown.Maximum = max != null ? (decimal)manager.ToUiUnit(PropertyType.UnitClass, Convert.ToSingle(max)) : decimal.MaxValue;
 
                     object value = DataSources.Value;
 

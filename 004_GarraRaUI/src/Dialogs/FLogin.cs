@@ -35,6 +35,7 @@ namespace GarraRa.UI.Dialogs {
       // Required for Windows Form Designer support
       //
       InitializeComponent();
+      cbxUserName.Visible = false;
 
       pbxUser.Image = SharedImages.GetImage(ToolImageSize._32, SharedImages.Images.MAIMG_ELEMENT_USER);
       // Giving the accept button DialogResult OK makes it close the form with OK, which OnClosing

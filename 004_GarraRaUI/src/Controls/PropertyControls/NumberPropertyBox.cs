@@ -90,8 +90,8 @@ namespace GarraRa.UI.Controls.PropertyControls
                     object mini = DataSources.Minimum;
                     object maxi = DataSources.Maximum;
 
-                    m_numericUpDown.Minimum = mini == null ? decimal.MinValue : (decimal)(float)UnitManager.GlobalManager.ToUiUnit(base.PropertyType.UnitClass, (float)mini);
-                    m_numericUpDown.Maximum = maxi == null ? decimal.MaxValue : (decimal)(float)UnitManager.GlobalManager.ToUiUnit(base.PropertyType.UnitClass, (float)maxi);
+                    m_numericUpDown.Minimum = mini == null ? decimal.MinValue : (decimal)(float)UnitManager.GlobalManager.ToUiUnit(base.PropertyType.UnitClass, Convert.ToSingle(mini));
+                    m_numericUpDown.Maximum = maxi == null ? decimal.MaxValue : (decimal)(float)UnitManager.GlobalManager.ToUiUnit(base.PropertyType.UnitClass, Convert.ToSingle(maxi));
 
                     object val = DataSources.Value;
 
