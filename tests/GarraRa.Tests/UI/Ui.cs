@@ -1,10 +1,14 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using GarraRa.Props;
+using Images = GarraRa.UI.Resources.SharedImages.Images;
 
 namespace GarraRa.Tests.UI
 {
-    // Hosts controls in a shown form under Xvfb and paints them the way the screen would.
+    // Hosts controls in a shown form under Xvfb, paints them the way the screen would, and acts on
+    // a modal dialog once it is shown.
     static class Ui
     {
         public static Form Show(params Control[] controls)
@@ -21,6 +25,55 @@ namespace GarraRa.Tests.UI
             var bitmap = new Bitmap(control.Width, control.Height);
             control.DrawToBitmap(bitmap, new Rectangle(Point.Empty, control.Size));
             return bitmap;
+        }
+
+        public static void WhenShown<T>(Action<T> act) where T : Form
+        {
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                if (form == null)
+                    return;
+                timer.Dispose();
+                act(form);
+            };
+            timer.Start();
+        }
+    }
+
+    public enum UiProp
+    {
+        [BooleanPropertyType("Visible", ImageFalse = Images.MAIMG_COMMAND_LOCK)] Visible = 2001,
+    }
+
+    // An element type with a boolean property, as a caller of the UI library registers it.
+    public class Light : Element
+    {
+        public const int LightType = 20;
+
+        static Light()
+        {
+            ElementType.AddElementType(new ElementType(LightType, "Light", "A light", "MAIMG_ELEMENT_FIXTURE"));
+            PropertyType.AddPropertyType(PropertyTypeAttribute.GetAttribute(UiProp.Visible).GetPropertyType((int)UiProp.Visible));
+        }
+
+        public Light(string title) : base(LightType)
+        {
+            Properties.Title = title;
+            var info = GetType().GetProperty("Visible");
+            Properties.Add(BoundPropertyItemAttribute.GetAttribute(info).CreatePropertyItem(this, info));
+        }
+
+        [BooleanPropertyItem((int)UiProp.Visible)]
+        public bool Visible { get; set; } = true;
+
+        public static Light Tree(params string[] titles)
+        {
+            var root = new Light("root");
+            foreach (var title in titles)
+                new Light(title).Properties.Parent = root;
+            return root;
         }
     }
 }
