@@ -45,6 +45,11 @@ namespace GarraRa.Tests.UI
     public enum UiProp
     {
         [BooleanPropertyType("Visible", ImageFalse = Images.MAIMG_COMMAND_LOCK)] Visible = 2001,
+        [PropertyType("Color", typeof(Color))] Color = 2002,
+        [PropertyType("Level", typeof(int), UiHint = PropertyTypeUIHint.TrackBar)] Level = 2003,
+        [PropertyType("Serial", typeof(string), UiHint = PropertyTypeUIHint.Label)] Serial = 2004,
+        [PropertyType("Installed", typeof(DateTime))] Installed = 2005,
+        [PropertyType("Aim", typeof(GarraRa.Media.PanTiltRotation), UnitClass = GarraRa.Media.UnitClass.Rotation)] Aim = 2006,
     }
 
     // An element type with a boolean property, as a caller of the UI library registers it.
@@ -55,18 +60,29 @@ namespace GarraRa.Tests.UI
         static Light()
         {
             ElementType.AddElementType(new ElementType(LightType, "Light", "A light", "MAIMG_ELEMENT_FIXTURE"));
-            PropertyType.AddPropertyType(PropertyTypeAttribute.GetAttribute(UiProp.Visible).GetPropertyType((int)UiProp.Visible));
+            foreach (UiProp p in Enum.GetValues(typeof(UiProp)))
+                PropertyType.AddPropertyType(PropertyTypeAttribute.GetAttribute(p).GetPropertyType((int)p));
         }
 
         public Light(string title) : base(LightType)
         {
             Properties.Title = title;
-            var info = GetType().GetProperty("Visible");
-            Properties.Add(BoundPropertyItemAttribute.GetAttribute(info).CreatePropertyItem(this, info));
+            foreach (var info in GetType().GetProperties())
+            {
+                var attr = BoundPropertyItemAttribute.GetAttribute(info);
+                if (attr != null)
+                    Properties.Add(attr.CreatePropertyItem(this, info));
+            }
         }
 
-        [BooleanPropertyItem((int)UiProp.Visible)]
-        public bool Visible { get; set; } = true;
+        public PropertyItem this[UiProp p] { get { return Properties.GetProperty((int)p); } }
+
+        [BooleanPropertyItem((int)UiProp.Visible)] public bool Visible { get; set; } = true;
+        [BoundPropertyItem((int)UiProp.Color, typeof(Color))] public Color Color { get; set; }
+        [BoundPropertyItem((int)UiProp.Level, 0, 0, 100)] public int Level { get; set; }
+        [BoundPropertyItem((int)UiProp.Serial)] public string Serial { get; set; }
+        [BoundPropertyItem((int)UiProp.Installed, typeof(DateTime))] public DateTime Installed { get; set; }
+        [BoundPropertyItem((int)UiProp.Aim, typeof(GarraRa.Media.PanTiltRotation))] public GarraRa.Media.PanTiltRotation Aim { get; set; }
 
         public static Light Tree(params string[] titles)
         {
