@@ -43,12 +43,18 @@ namespace GarraRa.Tests.Core
 
         Lamp(int type, string title) : base(type)
         {
-            Properties.Title = title;
-            foreach (var pi in GetType().GetProperties())
+            Bind(this, title);
+        }
+
+        // Titles the element and adds a property item for each of its [BoundPropertyItem] properties.
+        public static void Bind(Element element, string title)
+        {
+            element.Properties.Title = title;
+            foreach (var info in element.GetType().GetProperties())
             {
-                var attr = BoundPropertyItemAttribute.GetAttribute(pi);
+                var attr = BoundPropertyItemAttribute.GetAttribute(info);
                 if (attr != null)
-                    Properties.Add(attr.CreatePropertyItem(this, pi));
+                    element.Properties.Add(attr.CreatePropertyItem(element, info));
             }
         }
 

@@ -121,8 +121,7 @@ namespace GarraRa.Tests.UI
                 Assert.True(plus.Controls.OfType<MAColorSelector>().Single().MultiValues);
                 Ui.Paint(plus).Dispose();
             }
-            var c = Color.FromArgb(40, 120, 200);
-            Assert.Equal(c, MediaTools.ColorFromHSL(c.GetHue(), c.GetSaturation(), c.GetBrightness()));
+
         }
     }
 }

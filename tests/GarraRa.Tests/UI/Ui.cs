@@ -66,13 +66,7 @@ namespace GarraRa.Tests.UI
 
         public Light(string title) : base(LightType)
         {
-            Properties.Title = title;
-            foreach (var info in GetType().GetProperties())
-            {
-                var attr = BoundPropertyItemAttribute.GetAttribute(info);
-                if (attr != null)
-                    Properties.Add(attr.CreatePropertyItem(this, info));
-            }
+            GarraRa.Tests.Core.Lamp.Bind(this, title);
         }
 
         public PropertyItem this[UiProp p] { get { return Properties.GetProperty((int)p); } }
