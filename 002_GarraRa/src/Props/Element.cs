@@ -1,5 +1,3 @@
-using System;
-
 namespace GarraRa.Props
 {
     /// <summary>

@@ -5,7 +5,6 @@
  * Factory classes of this assembly, the one that can handle the type with the highest Priority.
  */
 using System;
-using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
