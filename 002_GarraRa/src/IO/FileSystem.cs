@@ -21,6 +21,8 @@ namespace GarraRa.IO
                 return true;
 
             basePath = Path.GetFullPath(basePath);
+            if (basePath.Length > Path.GetPathRoot(basePath).Length)
+                basePath = basePath.TrimEnd(Path.DirectorySeparatorChar);
             path = Path.GetFullPath(path);
 
             string[] baseItems = basePath.Split(Path.DirectorySeparatorChar);

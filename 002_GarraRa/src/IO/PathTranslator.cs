@@ -23,7 +23,7 @@ namespace GarraRa.IO
 
         public bool GetFullFileName(string fileName, out string fullFileName)
         {
-            fileName = fileName.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar);
+            fileName = fileName.Replace(Path.AltDirectorySeparatorChar, Path.DirectorySeparatorChar).Replace('\\', Path.DirectorySeparatorChar);
 
             const string p = @"^\<(?<key>.+?)\>(?<path>.*$)";
             Match match = Regex.Match(fileName, p);

@@ -283,7 +283,7 @@ namespace GarraRa.Props
 		/// <value>The local titel.</value>
 		public string Title
 		{
-			get { return m_title; }
+			get { return m_title ?? ElementType.Name; }
 			set {
 				m_title = value;
 				OnItemChanged();
@@ -435,7 +435,7 @@ namespace GarraRa.Props
 
 		public virtual bool MoveTo(IElement parent, int index)
 		{
-			if (parent.Properties.IsChildOf(m_owner)) {
+			if (parent == m_owner || parent.Properties.IsChildOf(m_owner)) {
 				return false;
 			}
 			if (parent == m_parent) {

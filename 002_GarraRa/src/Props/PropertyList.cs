@@ -38,12 +38,13 @@ namespace GarraRa.Props
         }
 
         /// <summary>
-        /// Sets every property back to its default value.
+        /// Sets every writable property back to its default value.
         /// </summary>
         protected void ResetItems()
         {
             foreach (PropertyItem item in m_items.Values)
-                item.Reset();
+                if (item.CanWrite)
+                    item.Reset();
         }
 
         /// <summary>

@@ -31,7 +31,8 @@ namespace GarraRa.UI
         public UserMessageException(UserMessage message, System.Exception inner)
             : base(message == null ? "" : message.Message, inner)
         {
-            UserMessages.Add(message);
+            if (message != null)
+                UserMessages.Add(message);
         }
 
         public UserMessageList UserMessages

@@ -33,6 +33,7 @@ namespace GarraRa.Tests.Core
             Assert.True(b.Properties.MoveTo(a, ElementRelation.Before));
             Assert.Equal("b,a", Titles(root.Properties.Children));
             Assert.False(a.Properties.MoveTo(c, ElementRelation.Child));  // not into its own child
+            Assert.False(a.Properties.UserMoveTo(a, ElementRelation.Child));  // nor into itself
             Assert.True(c.Properties.UserMoveTo(b, ElementRelation.After));
             Assert.Equal("b,c,a", Titles(root.Properties.Children));
             Assert.Same(root, c.Properties.Parent);
@@ -58,6 +59,8 @@ namespace GarraRa.Tests.Core
                 sorted.InsertSorted(new Lamp(title));
             Assert.Equal("Dim 1,Spot 9,Spot 10", Titles(sorted));
             Assert.Equal("Spot 11", PropTools.FindUnusedTitle(sorted, "Spot 9", new[] { "Spot 10" }));
+            sorted[0].Properties.Title = null;  // the type's title
+            Assert.Equal("Lamp,Spot 9,Spot 10", Titles(sorted));
             Assert.Equal("Lamp 2", PropTools.FindUnusedTitle(sorted, "Lamp"));
             Assert.Equal("root", Titles(PropTools.RemoveChildren(new IElement[] { root, a, c })));
 
@@ -89,11 +92,22 @@ namespace GarraRa.Tests.Core
             lamp.Properties.ResetItems();
             Assert.Equal(0f, lamp.Dimmer);
             Assert.True(lamp.On);
+            var gauge = new Gauge();
+            Lamp.Bind(gauge, "g");
+            gauge.Properties.ResetItems();  // passes over the get-only property
+            Assert.Equal(0f, gauge.Dimmer);
             Assert.Equal(new[] { TestProp.Dimmer, TestProp.Height, TestProp.Count, TestProp.On, TestProp.Mode,
                 TestProp.Position, TestProp.Rotation, TestProp.Note }.Select(p => PropertyType.GetPropertyType((int)p)),
                 PropertyType.GetPropertyTypes(new IElement[] { lamp, null }));
             lamp.Properties.Remove(TestProp.Note);
             Assert.Null(lamp.Properties.GetProperty((int)TestProp.Note));
+        }
+
+        class Gauge : Element
+        {
+            public Gauge() : base(Lamp.LampType) { }
+            [BoundPropertyItem((int)TestProp.Count, 0)] public int Count { get { return 3; } }
+            [BoundPropertyItem((int)TestProp.Dimmer, 0f)] public float Dimmer { get; set; } = 5f;
         }
 
         class Supervisor : IChangeSupervisor, IChangeInfo

@@ -70,6 +70,7 @@ namespace GarraRa.Tests.Core
         {
             string sep = Path.DirectorySeparatorChar.ToString();
             Assert.Equal("c" + sep + "d.txt", FileSystem.GetRelativePath("/a/b", "/a/b/c/d.txt", false));
+            Assert.Equal("c" + sep + "d.txt", FileSystem.GetRelativePath("/a/b/", "/a/b/c/d.txt", false));
             Assert.Equal(".." + sep + "x" + sep + "d.txt", FileSystem.GetRelativePath("/a/b", "/a/x/d.txt", true));
             Assert.Throws<Exception>(() => FileSystem.GetRelativePath("/a/b", "/a/x/d.txt", false));
 
@@ -80,10 +81,12 @@ namespace GarraRa.Tests.Core
             Assert.Equal(Path.Combine(m_dir, "show(2).xml"), FileSystem.FindUniqueFileName(file));
 
             var translator = new PathTranslator();
-            translator.AddPath("Shows", m_dir);
+            translator.AddPath("Shows", m_dir + sep);
             Assert.Equal(file, translator.GetFullFileName("<shows>/show.xml"));
             Assert.Equal("<unknown>/x", translator.GetFullFileName("<unknown>/x"));
             Assert.Equal("<shows>\\show.xml", translator.MakeItRelative(file, false));
+            var nested = Path.Combine(m_dir, "x", "one.show");
+            Assert.Equal(nested, translator.GetFullFileName(translator.MakeItRelative(nested, false)));
         }
 
         // C12: folders are created only when asked for

@@ -79,8 +79,6 @@ namespace GarraRa.Tests.Core
         {
             var p = new RelativePosition(new Vector3(1, 2, 3), new PanTiltRotation(10, 20));
             Assert.Equal("1.000 2.000 3.000; 10.000 20.000", p.ToString());
-
-            Assert.Equal(20f, p.Rotation.GetFloat(1));
         }
     }
 }

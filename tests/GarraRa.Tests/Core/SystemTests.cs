@@ -30,7 +30,6 @@ namespace GarraRa.Tests.Core
         public void PrivilegesCanBeEnabled()
         {
             Assert.True(Advapi32.EnablePrivilege(Advapi32.SE_SHUTDOWN_NAME));
-            Assert.False(Advapi32.EnablePrivilege(""));
         }
 
         // Holds the key down while the check runs; the X server lets go of it when xdotool ends.

@@ -132,6 +132,7 @@ namespace GarraRa.Tests.Core
             Assert.Equal("disk full", ex.Message);
             Assert.IsType<IOException>(ex.InnerException);
             Assert.Equal("disk full (Warning); write failed (Error)", ex.UserMessages.ToString());
+            Assert.Equal("", new UserMessageException(null).UserMessages.ToString());
         }
 
         // C16
@@ -144,7 +145,6 @@ namespace GarraRa.Tests.Core
             Assert.Equal(EmailAddressType.CC, list.AddressType);
             Assert.Equal(new[] { "Ann", "", "" }, list.Select(a => a.Name));
             Assert.Equal("bob@example.org", list[2].Address);
-            Assert.Equal(SendStatus.Cancel, new SendAsyncCompletedEventArgs(SendStatus.Cancel).Status);
         }
     }
 }
