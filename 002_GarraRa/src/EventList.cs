@@ -168,7 +168,10 @@ namespace GarraRa
                 if (fullUpdate)
                     BeginUpdate();
 
-                foreach (object item in m_items)
+                T[] items = m_items.ToArray();
+                m_items.Clear();
+
+                foreach (object item in items)
                 {
                     UnregisterItem(item);
                     OnChange((T)item, ListEventType.ItemRemoved);
@@ -180,8 +183,6 @@ namespace GarraRa
                             disposable.Dispose();
                     }
                 }
-
-                m_items.Clear();
 
                 if (fullUpdate)
                     EndUpdate();

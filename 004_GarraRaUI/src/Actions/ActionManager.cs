@@ -125,7 +125,7 @@ namespace GarraRa.UI.Actions
 		{
 			foreach (Action action in m_items.Values)
 			{
-				foreach (ToolStripItem item in action.Items)
+				foreach (object item in action.Items)
 				{
 					if (item == tsItem)
 					{

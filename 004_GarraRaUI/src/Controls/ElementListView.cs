@@ -305,6 +305,10 @@ namespace GarraRa.UI.Controls
             ListViewItem item = m_items[element];
             m_items.Remove(element);
             item.Remove();
+            if (m_selectedElements.Remove(element))
+            {
+                OnSelectedElementsChanged();
+            }
             UI.Resources.SharedImages.RemoveImage(item.ImageKey);
             item.Tag = null;
             element.Properties.ItemChanged -= m_propertyObjectChanged;

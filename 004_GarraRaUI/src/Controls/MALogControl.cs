@@ -198,7 +198,7 @@ namespace GarraRa.UI.Controls
 							txt = "-";
 						else
 							txt = logItem.ToString();
-						sz = TextRenderer.MeasureText(g, txt, this.Font, sz, TextFormatFlags.WordBreak);
+						sz = TextRenderer.MeasureText(g, txt, this.Font, new Size(r.Width, 10000), TextFormatFlags.WordBreak);
 						r.Y-=sz.Height;
 						r.Height = sz.Height;
 						if (r.Bottom < 0)

@@ -37,7 +37,7 @@ namespace GarraRa.Tests.Core
                 list.Clear();
 
             Assert.Equal(new[] { "ItemAdded0", "ItemAdded0", "ItemChanged1", "BeginUpdate", "ItemAdded2", "EndUpdate",
-                "ItemRemoved-1", "BeginUpdate", "ItemRemoved0", "ItemRemoved1", "EndUpdate" }, log);
+                "ItemRemoved-1", "BeginUpdate", "ItemRemoved-1", "ItemRemoved-1", "EndUpdate" }, log);
 
             Assert.Equal(log.Count, readOnlyEvents);
             Assert.True(readOnly.IsReadOnly);

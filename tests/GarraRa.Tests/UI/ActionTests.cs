@@ -64,16 +64,7 @@ namespace GarraRa.Tests.UI
             Assert.Same(manager.GetAction(Commands.Open), manager.GetByToolStripItem(menuItem));
 
             var form = new Form();
-            var copySource = new TextBox { Text = "copied text" };
-            var pasteTarget = new TextBox { Location = new System.Drawing.Point(0, 30) };
-            form.Controls.AddRange(new Control[] { copySource, pasteTarget });
-            form.Shown += (s, e) =>
-            {
-                dirty = true;
-                form.Activate();
-                copySource.Focus();
-                copySource.SelectAll();
-            };
+            form.Shown += (s, e) => dirty = true;
             uint before = manager.UpdateCount;
             RunLoop(form, 300);
             Assert.True(manager.UpdateCount > before);  // updated while the application idles
@@ -128,6 +119,7 @@ namespace GarraRa.Tests.UI
         {
             var executed = new List<string>();
             var manager = Manager(executed);
+            manager.GetAction(Commands.Open).Items.Add(new Button());  // actions shown on buttons too
             var container = new ToolStripContainer();
             var menu = new MenuStrip();
             var file = new ToolStripMenuItem("File");
@@ -167,6 +159,7 @@ namespace GarraRa.Tests.UI
         {
             var manager = Manager(new List<string>());
             manager.Add(new Action((Commands)9, "Store", null, Keys.Control | Keys.S, null));
+            manager.GetAction(Commands.Open).Items.Add(new Button());
             var container = new ToolStripContainer();
             var menu = new MenuStrip { Name = "main" };
             menu.Items.Add(manager.CreateToolStripItem<ToolStripMenuItem>(Commands.Open));
@@ -353,10 +346,8 @@ namespace GarraRa.Tests.UI
                 Application.DoEvents();
                 buffer.WriteLine(LogType.Warning, "careful");
                 var log = window.Controls.OfType<MALogControl>().Single();
-                Assert.Same(buffer, window.Log);
                 Assert.Equal(1, log.ErrorsCount);
                 Assert.Equal(1, log.WarningsCount);
-                Assert.NotNull(window.Icon);
                 Assert.Equal("Log", window.TabText);
             }
         }

@@ -34,6 +34,8 @@ namespace GarraRa.Tests.UI
                 combo.Items.Remove("alice");  // the selection moves on to what is now at its index
                 Assert.Equal("bob", combo.SelectedItem);
                 Assert.Equal(new[] { "index 2", "value carol", "index 0", "value alice", "value bob" }, events);
+                combo.Items.Clear();
+                Assert.Equal(-1, combo.SelectedIndex);
 
                 combo.EnumEnumerable = new EnumEnumerable(typeof(TestMode));
                 combo.SelectedEnum = TestMode.Slow;
@@ -46,6 +48,8 @@ namespace GarraRa.Tests.UI
                 combo.DropDownMenu.Items[1].PerformClick();
                 Assert.Equal(TestMode.Slow, combo.SelectedEnum);
                 combo.CloseDropDown();
+                combo.EnumEnumerable = new EnumEnumerable(typeof(ListEventType));
+                Assert.Null(combo.SelectedEnum);
                 Ui.Paint(combo).Dispose();
             }
         }

@@ -83,6 +83,11 @@ namespace GarraRa.Tests.UI
                 new Light("d").Properties.Parent = root;
                 root.Properties.Children[0].Properties.Parent = null;
                 Assert.Equal(new[] { "b", "c", "d" }, list.Items.Cast<ListViewItem>().Select(i => i.Text));
+                int changes = 0;
+                list.SelectedElementsChanged += (s, e) => changes++;
+                root.Properties.Children[1].Properties.Parent = null;  // the selected "c" leaves
+                Assert.Empty(list.SelectedElements);
+                Assert.Equal(1, changes);
                 Ui.Paint(list).Dispose();
             }
         }
@@ -166,7 +171,12 @@ namespace GarraRa.Tests.UI
                 buffer.WriteLine(LogType.Divider, "");
                 Assert.Equal(1, log.WarningsCount);
                 Assert.Equal(1, log.ErrorsCount);
-                Ui.Paint(log).Dispose();
+                using (var bitmap = Ui.Paint(log))
+                {
+                    Func<Func<Color, bool>, bool> drawn = hue => Enumerable.Range(0, bitmap.Height).Any(y => Enumerable.Range(0, bitmap.Width).Any(x => hue(bitmap.GetPixel(x, y))));
+                    Assert.True(drawn(c => c.R > 200 && c.G < 100 && c.B < 100));  // the error line
+                    Assert.True(drawn(c => c.R > 200 && c.G > 200 && c.B < 100));  // the warning line above it
+                }
             }
         }
 

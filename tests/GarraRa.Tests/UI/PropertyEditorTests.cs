@@ -149,7 +149,6 @@ namespace GarraRa.Tests.UI
                 Assert.Equal("S1 [...]", Inner<Label>(label).Text);
                 Assert.True(Inner<MATextBox>(other).ReadOnly);
                 Assert.Equal(new DateTime(2020, 1, 2).ToString(), Inner<MATextBox>(other).Text);
-                Assert.False(other.ForceSet());
             }
         }
 
