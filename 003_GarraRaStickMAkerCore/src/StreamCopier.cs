@@ -281,16 +281,17 @@ namespace GarraRa.StickMAker.Core
 				return;
 			}
 
-			// m_totalSizeBytes is passed by ref, so SourceLength reflects the opened source while
-			// copying.
-			System.IO.Stream dataStream = OpenCockedFile(m_sourceFileName, ref m_totalSizeBytes);
-			if (dataStream == null)
-			{
-				ChangeStatus(StreamCopierStatus.SourceFailed);
-				return;
-			}
 			try
 			{
+				// m_totalSizeBytes is passed by ref, so SourceLength reflects the opened source while
+				// copying.
+				System.IO.Stream dataStream = OpenCockedFile(m_sourceFileName, ref m_totalSizeBytes);
+				if (dataStream == null)
+				{
+					ChangeStatus(StreamCopierStatus.SourceFailed);
+					return;
+				}
+
 				// 4096*1024 = 4,194,304 bytes per chunk.
 				byte[] buffer = new byte[4096*1024];
 				StreamUtils.Copy(dataStream, m_targetStream, buffer, new ProgressHandler(ProgressChanged), TimeSpan.FromSeconds(1), this, "CopyProgress", m_totalSizeBytes);

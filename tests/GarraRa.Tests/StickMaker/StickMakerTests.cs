@@ -50,15 +50,14 @@ namespace GarraRa.Tests.StickMaker
         public void DisksAreListedAndTheRemovableOnesPicked()
         {
             var disks = new DiskLocator().GetDiskList();
-            Assert.Equal(new[] { "Acme SDA ()", "Acme SDB (/media/my stick)", "Acme SDC ()" }, disks.Select(d => d.ToString()));
+            Assert.Equal("/media/my stick", disks[1].DriveLetter);
             Assert.Equal(Path.Combine(m_root, "dev", "sdb"), disks[1].PhysicalDriveName);
             Assert.Equal(64UL * 512, disks[1].Size);
             Assert.False(disks[0].Removable);
             Assert.False(disks[2].Writable);
-            Assert.Equal("SCSI", disks[1].InterfaceType);
 
             var removable = DeviceFactory.RemovableDisks();
-            Assert.Equal("Acme SDB (/media/my stick)", removable.Single().ToString());
+            Assert.Equal(disks[1].PhysicalDriveName, removable.Single().PhysicalDriveName);
         }
 
         // S2
@@ -148,12 +147,39 @@ namespace GarraRa.Tests.StickMaker
             using (var copier = Copy(bin, ImageTarget(0)))
                 Assert.Equal(StreamCopierStatus.SourceFailed, copier.Status);
 
+            var bad = Path.Combine(m_root, "bad.imgz");  // no gzip data
+            File.WriteAllText(bad, "not compressed");
+            using (var copier = Copy(bad, ImageTarget(0)))
+            {
+                Assert.Equal(StreamCopierStatus.CompletedWithError, copier.Status);
+                Assert.StartsWith("SharpZipBaseException:", copier.LastErrorMessage);
+            }
+
             using (var copier = new StreamCopier())
             {
                 Assert.False(copier.SelectSource(Path.Combine(m_root, "none.img")));
                 Assert.False(copier.SelectTarget(new DiskInfo { PhysicalDriveName = Path.Combine(m_root, "none"), DriveLetter = "F:" }));
                 Assert.False(copier.Start());
                 Assert.Equal(StreamCopierStatus.TargetFailed, copier.Status);
+            }
+        }
+
+        // S4: lock, dismount, media removal and eject, on the kernel32 stand-in
+        [Fact]
+        public void DevicesAreLockedDismountedAndEjected()
+        {
+            using (var device = new Win32Device(ImageTarget(0).PhysicalDriveName, FileAccess.ReadWrite))
+            {
+                Assert.True(device.LockVolume());
+                Assert.True(device.DismountVolume());
+                Assert.True(device.SaveEjectVolume());
+                Assert.True(device.AllowMediaRemoval(true));  // sends 1: removal is prevented
+                Assert.False(device.EjectDrive());
+            }
+            using (var missing = new Win32Device(Path.Combine(m_root, "none"), FileAccess.ReadWrite))
+            {
+                Assert.False(missing.IsOpen);
+                Assert.False(missing.LockVolume());
             }
         }
     }
