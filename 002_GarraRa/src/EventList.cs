@@ -95,6 +95,8 @@ namespace GarraRa
                     RegisterItem(value);
                     m_items[index] = value;
                 }
+                OnChange((T)item, ListEventType.ItemRemoved);
+                OnChange(value, ListEventType.ItemAdded);
             }
         }
 

@@ -39,8 +39,8 @@ namespace GarraRa
 
                 string startDigits1 = GetStartDigits(arg1, startIndex1);
                 string startDigits2 = GetStartDigits(arg2, startIndex2);
-                int digit1 = int.Parse(startDigits1);
-                int digit2 = int.Parse(startDigits2);
+                decimal digit1 = decimal.Parse(startDigits1);
+                decimal digit2 = decimal.Parse(startDigits2);
                 if (digit1 != digit2)
                 {
                     return digit1.CompareTo(digit2);

@@ -176,10 +176,12 @@ namespace GarraRa
 		public static string ArrayToString(Array source, string formatString, string seperator)
 		{
 			StringBuilder sb = new StringBuilder();
+			bool first = true;
 			foreach (object o in source)
 			{
-				if (sb.Length > 0)
+				if (!first)
 					sb.Append(seperator);
+				first = false;
 				sb.Append(String.Format(formatString, o));
 			}
 			return sb.ToString();
@@ -197,7 +199,12 @@ namespace GarraRa
 			string key = value.ToString() + "_Name";
 
 			ResourceManager resource = new ResourceManager (type);
-			string s = resource.GetString (key);
+			string s;
+			try {
+				s = resource.GetString (key);
+			} catch (MissingManifestResourceException) {
+				s = null;
+			}
 			if (s == null || s.Length == 0) {
 				s = value.ToString();
 			}

@@ -201,9 +201,12 @@ namespace GarraRa.Media
         public void Normalize()
         {
             var d = Length();
-            m_x /= d;
-            m_y /= d;
-            m_z /= d;
+            if (d > Single.Epsilon)
+            {
+                m_x /= d;
+                m_y /= d;
+                m_z /= d;
+            }
         }
 
         public void Clear()

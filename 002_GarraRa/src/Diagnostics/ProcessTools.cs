@@ -29,6 +29,7 @@ namespace GarraRa.Diagnostics
 
             p.Start();
             try {
+                var errorText = p.StandardError.ReadToEndAsync();
                 StreamReader reader = p.StandardOutput;
                 while (true) {
                     string line = reader.ReadLine();
@@ -36,7 +37,7 @@ namespace GarraRa.Diagnostics
                         break;
                     log.WriteLine(line);
                 }
-                log.WriteLine(p.StandardError.ReadToEnd());
+                log.WriteLine(errorText.Result);
                 p.WaitForExit();
                 returnValue = p.ExitCode;
                 log.WriteLine("");

@@ -50,7 +50,7 @@ namespace GarraRa.IO
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
             string folder = Path.GetDirectoryName(m_filename);
-            if (!Directory.Exists(folder))
+            if (folder.Length > 0 && !Directory.Exists(folder))
                 Directory.CreateDirectory(folder);
             
             using (FileStream stream = File.Create(m_filename))

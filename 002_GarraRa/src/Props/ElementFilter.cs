@@ -210,7 +210,7 @@ namespace GarraRa.Props
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return m_filterProperties.Count ^ (m_filterAll == null ? 0 : m_filterAll.Length);
 		}
 	}
 }

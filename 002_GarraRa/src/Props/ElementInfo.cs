@@ -24,7 +24,7 @@ namespace GarraRa.Props
 		private int m_defaultAction = -1;
 		private ElementList m_children;
 		private int m_beginUpdateCalled;
-		private bool m_updateExistedOnly;
+		private Stack<bool> m_updateExistedOnly = new Stack<bool>();
 		private bool m_itemChangedWhileUpdate;
 
 		/// <summary>
@@ -81,17 +81,16 @@ namespace GarraRa.Props
 		{
 			m_beginUpdateCalled++;
 
-			m_updateExistedOnly = updateExistedOnly;
+			m_updateExistedOnly.Push(updateExistedOnly);
 
-			if (!m_updateExistedOnly) {
+			if (!updateExistedOnly) {
 				Children.BeginUpdate();
 			}
 		}
 
 		public void EndUpdate()
 		{
-			if (!m_updateExistedOnly) {
-				m_updateExistedOnly = false;
+			if (m_updateExistedOnly.Count > 0 && !m_updateExistedOnly.Pop()) {
 				Children.EndUpdate();
 			}
 

@@ -54,6 +54,10 @@ namespace GarraRa.Props
                     {
                         m_source.Change -= this.SourceChange;
 
+                        if (m_recursive)
+                            foreach (IElement element in m_source)
+                                RemoveElements(element);
+
                         m_source = null;
 
                         m_items.Clear();

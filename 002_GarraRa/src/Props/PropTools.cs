@@ -95,6 +95,7 @@ namespace GarraRa.Props
                 }
                 else
                 {
+                    num = 2;
                     titleFormat += " ";
                 }
 

@@ -18,7 +18,7 @@ namespace GarraRa.Threading {
 
 				DoSomething();
 
-				CurrentProgress = (float)i / (m_loopCount - 1);
+				CurrentProgress = m_loopCount > 1 ? (float)i / (m_loopCount - 1) : 1;
 			}
 		}
 

@@ -33,11 +33,12 @@ namespace GarraRa.Tests.Core
             list.AddRange(new[] { c });
             list.Remove(b);
             b.Touch();  // removed items are no longer watched
+            list[1] = b;  // c is replaced
             using (new UpdateBlock(list))
                 list.Clear();
 
             Assert.Equal(new[] { "ItemAdded0", "ItemAdded0", "ItemChanged1", "BeginUpdate", "ItemAdded2", "EndUpdate",
-                "ItemRemoved-1", "BeginUpdate", "ItemRemoved-1", "ItemRemoved-1", "EndUpdate" }, log);
+                "ItemRemoved-1", "ItemRemoved-1", "ItemAdded1", "BeginUpdate", "ItemRemoved-1", "ItemRemoved-1", "EndUpdate" }, log);
 
             Assert.Equal(log.Count, readOnlyEvents);
             Assert.True(readOnly.IsReadOnly);
@@ -48,9 +49,9 @@ namespace GarraRa.Tests.Core
         [Fact]
         public void NumberedStringsSortInNaturalOrder()
         {
-            var items = new[] { "Ch10a", "Ch9b", "a7c", "a07b", "Ch9", "" };
+            var items = new[] { "Ch10a", "Ch9b", "a7c", "a07b", "Ch9", "", "Ch20261218093000" };
             Array.Sort(items, new NumberedStringComparer());
-            Assert.Equal(new[] { "", "Ch9", "Ch9b", "Ch10a", "a07b", "a7c" }, items);
+            Assert.Equal(new[] { "", "Ch9", "Ch9b", "Ch10a", "Ch20261218093000", "a07b", "a7c" }, items);
         }
 
         // C5

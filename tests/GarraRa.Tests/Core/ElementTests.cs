@@ -51,6 +51,12 @@ namespace GarraRa.Tests.Core
             Assert.Equal(0, changes);
             a.Properties.EndUpdate();
             Assert.Equal(1, changes);
+            a.Properties.BeginUpdate();
+            a.Properties.BeginUpdate(true);  // nested: the children stay suspended until the outer end
+            a.Properties.EndUpdate();
+            Assert.True(a.Properties.Children.Updating);
+            a.Properties.EndUpdate();
+            Assert.False(a.Properties.Children.Updating);
             Assert.Equal("a2", new ElementTitle(a).ToString());
             Assert.Equal(new ElementTitle(a), new ElementTitle(a.Properties));
 
@@ -180,6 +186,10 @@ namespace GarraRa.Tests.Core
                 Assert.Equal("Spot,Wash,Child", Titles(list));
                 spot.Properties.Parent = null;
                 Assert.Equal("Wash", Titles(list));
+
+                list.Source = new ElementList();  // the old elements' children are let go too
+                new Lamp("Late").Properties.Parent = wash;
+                Assert.Empty(list);
             }
             Assert.True(new ElementFilter("a b", null, null).Equals(new ElementFilter(" a  b ", null, null)));
             Assert.False(new ElementFilter("a", null, null).Equals(new ElementFilter("a", new[] { 1 }, null)));

@@ -41,6 +41,12 @@ namespace GarraRa.Tests.Core
             Assert.Equal("Test", loaded.Data.Title);
             Assert.Equal(3, loaded.Data.Cues);
             Assert.Equal(1, changed);
+
+            var name = "config-" + Guid.NewGuid() + ".xml";  // in the current folder
+            var plain = new ConfigManager<Show>(name) { Data = new Show() };
+            plain.Save();
+            Assert.True(plain.Exists);
+            File.Delete(name);
         }
 
         // C11

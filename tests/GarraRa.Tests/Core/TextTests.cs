@@ -37,6 +37,7 @@ namespace GarraRa.Tests.Core
             Assert.Throws<Exception>(() => StringTools.EvalSimpleMathString(" "));
             Assert.Equal("hello DMX world", StringTools.ToLowerCaseExceptAcronym("Hello DMX World"));
             Assert.Contains("<Name>lamp</Name>", StringTools.ToSerializedXml(new Settings { Name = "lamp" }));
+            Assert.Equal("Slow", StringTools.EnumToUserString(TestMode.Slow));  // no resources: the member name
             var info = StringTools.GetFullExceptionInfo(new Exception("outer", new FileNotFoundException("inner", "x.txt")));
             Assert.Contains("--- InnerException: ---", info);
             Assert.Contains("Filename: x.txt", info);
@@ -121,6 +122,15 @@ namespace GarraRa.Tests.Core
             p.StartInfo.FileName = "/bin/sh";
             p.StartInfo.Arguments = "-c \"sleep 0.2\"";
             Assert.Equal(0, ProcessTools.ExecuteCommandLineProcess(log, p));
+
+            p = new Process();  // much error output while the standard output is still open
+            p.StartInfo.FileName = "/bin/sh";
+            p.StartInfo.Arguments = "-c \"yes e | head -c 200000 >&2; echo done\"";
+            int code = -1;
+            var run = new System.Threading.Thread(() => code = ProcessTools.ExecuteCommandLineProcess(log, p)) { IsBackground = true };
+            run.Start();
+            Assert.True(run.Join(20000));
+            Assert.Equal(0, code);
         }
 
         // C15

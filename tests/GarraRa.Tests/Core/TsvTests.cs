@@ -51,6 +51,12 @@ namespace GarraRa.Tests.Core
             Assert.Equal(90f, target.Rotation.ToEulerAngle().Y * 180 / (float)System.Math.PI, 3);
         }
 
+        class StoredItem : PropertyItem
+        {
+            public StoredItem(TestProp type) : base((int)type) { }
+            public override object Value { get; set; }
+        }
+
         // C22: rejected fields and read-only properties
         [Fact]
         public void BadFieldsAreRejected()
@@ -60,6 +66,9 @@ namespace GarraRa.Tests.Core
             Assert.Equal(TsvReadResult.Error, tsv.CanReadProperty(lamp[TestProp.Mode], new StringReader("Medium")));
             Assert.Equal(TsvReadResult.Error, tsv.ReadProperty(lamp[TestProp.Count], new StringReader("x\t")));
             Assert.Equal(TsvReadResult.Error, tsv.ReadProperty(lamp[TestProp.Position], new StringReader("1\ty\t3")));
+            var stored = new StoredItem(TestProp.Position) { Value = new Vector3(1, 2, 3) };
+            Assert.Equal(TsvReadResult.Error, tsv.CanReadProperty(stored, new StringReader("7\ty\t3")));
+            Assert.Equal(new Vector3(1, 2, 3), stored.Value);  // a check changes nothing
             Assert.Equal(TsvReadResult.NextElement, tsv.ReadProperty(lamp[TestProp.On], new StringReader("off\r\n1")));
             Assert.False(lamp.On);
             lamp[TestProp.Note].CanWrite = false;

@@ -76,7 +76,9 @@ namespace GarraRa.Props.TSV
 
         public TsvReadResult CanReadProperty(PropertyItem dest, StringReader source, UnitManager unitManager)
         {
-            IHasFloats value = (IHasFloats)dest.Value;
+            // Reading into a scratch value of the same type checks the fields without touching
+            // the property.
+            IHasFloats value = (IHasFloats)Activator.CreateInstance(dest.Value.GetType());
             return ReadIHasFloats(value, source, dest.PropertyType.UnitClass, unitManager);
         }
 

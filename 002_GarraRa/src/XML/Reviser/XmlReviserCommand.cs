@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 namespace GarraRa.XML.Reviser
@@ -20,7 +21,7 @@ namespace GarraRa.XML.Reviser
         public override void Run(XmlReviser xml, XmlDocument doc, XmlNamespaceManager nsmgr)
         {
             XmlNodeList nl = doc.SelectNodes(m_xpath, nsmgr);
-            foreach (XmlNode node in nl)
+            foreach (XmlNode node in nl.Cast<XmlNode>().ToArray())
             {
                 if (node is XmlAttribute)
                 {
