@@ -39,7 +39,10 @@ namespace GarraRa.StickMAker.Core
 
 			Win32Device winDevice = new Win32Device(diskInfo.PhysicalDriveName, FileAccess.ReadWrite);
 			if (winDevice.LockVolume() == false)
+			{
+				winDevice.Dispose();
 				return null;
+			}
 
 			return winDevice.AsFileStream(FileAccess.Write);
 		}

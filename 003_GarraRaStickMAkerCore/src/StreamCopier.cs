@@ -86,6 +86,13 @@ namespace GarraRa.StickMAker.Core
 			if (m_copyThread != null && m_copyThread.ThreadState == ThreadState.Running)
 				return false;
 
+			if (m_targetStream != null)
+				m_targetStream.Dispose();
+			if (m_targetDisk != null)
+				m_targetDisk.Dispose();
+			if (m_targetDrive != null)
+				m_targetDrive.Dispose();
+
 			m_targetDisk = new Win32Device(diskInfo.PhysicalDriveName, System.IO.FileAccess.ReadWrite);
 
 			m_targetDrive = new Win32Device(@"\\.\" + diskInfo.DriveLetter, System.IO.FileAccess.Read);
@@ -124,6 +131,7 @@ namespace GarraRa.StickMAker.Core
 		{
 			if (m_sourceFileName != null && m_targetStream != null)
 			{
+				m_requestCancel = false;
 				m_copyThread = new System.Threading.Thread(new System.Threading.ThreadStart(Run));
 				if (m_copyThread != null)
 				{
@@ -281,11 +289,12 @@ namespace GarraRa.StickMAker.Core
 				return;
 			}
 
+			System.IO.Stream dataStream = null;
 			try
 			{
 				// m_totalSizeBytes is passed by ref, so SourceLength reflects the opened source while
 				// copying.
-				System.IO.Stream dataStream = OpenCockedFile(m_sourceFileName, ref m_totalSizeBytes);
+				dataStream = OpenCockedFile(m_sourceFileName, ref m_totalSizeBytes);
 				if (dataStream == null)
 				{
 					ChangeStatus(StreamCopierStatus.SourceFailed);
@@ -320,6 +329,11 @@ namespace GarraRa.StickMAker.Core
 			catch (Exception error)
 			{
 				ChangeStatus(StreamCopierStatus.CompletedWithError, "Exception:" + error.Message);
+			}
+			finally
+			{
+				if (dataStream != null)
+					dataStream.Dispose();
 			}
 		}
 

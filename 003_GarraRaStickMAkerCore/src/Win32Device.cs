@@ -73,7 +73,7 @@ namespace GarraRa.StickMAker.Core
 
 		public FileStream AsFileStream(FileAccess fileAccess)
 		{
-			if (m_deviceHandle.IsInvalid)
+			if (IsOpen == false)
 				return null;
 
 			// Bytes per sector
@@ -83,7 +83,7 @@ namespace GarraRa.StickMAker.Core
 
 		public void Dispose()
 		{
-			if (m_disposeHandle)
+			if (m_disposeHandle && m_deviceHandle != null)
 			{
 				m_deviceHandle.Close();
 				m_deviceHandle.Dispose();
@@ -123,14 +123,14 @@ namespace GarraRa.StickMAker.Core
 		public bool SaveEjectVolume()
 		{
 			// Each step runs only if the one before succeeded. Once locked, the volume is always
-			// unlocked, and a failed unlock makes the result false. AllowMediaRemoval(false) sends
+			// unlocked, and a failed unlock makes the result false. AllowMediaRemoval(true) sends
 			// the byte 0.
 			bool success = false;
 			if (LockVolume())
 			{
 				if (DismountVolume())
 				{
-					if (AllowMediaRemoval(false))
+					if (AllowMediaRemoval(true))
 					{
 						if (EjectDrive())
 						{
@@ -150,19 +150,18 @@ namespace GarraRa.StickMAker.Core
 		 */
 		public bool SaveDismountVolume()
 		{
-			// The result is true when the lock fails or when dismount or unlock fails, and false
-			// when all three succeed.
+			// The result is true only when lock, dismount and unlock all succeed.
 			bool success = false;
 			if (LockVolume())
 			{
-				if (DismountVolume() == false)
+				if (DismountVolume())
 					success = true;
 				if (UnlockVolume() == false)
-					success = true;
+					success = false;
 			}
 			else
 			{
-				success = true;
+				success = false;
 			}
 			return success;
 		}
@@ -188,9 +187,10 @@ namespace GarraRa.StickMAker.Core
 		 */
 		public bool AllowMediaRemoval(bool allowRemoval)
 		{
-			// The single input byte is 1 when allowRemoval is true and 0 otherwise.
+			// The single input byte asks the device to prevent removal: 0 when allowRemoval is
+			// true and 1 otherwise.
 			byte[] inData = new byte[1];
-			inData[0] = allowRemoval ? (byte)1 : (byte)0;
+			inData[0] = allowRemoval ? (byte)0 : (byte)1;
 
 			if (IsOpen == false)
 				return false;

@@ -139,8 +139,17 @@ namespace GarraRa.Tests.StickMaker
             var big = Path.Combine(m_root, "big.img");  // long enough that Stop comes before the end
             using (var file = File.Create(big))
                 file.SetLength(16 << 20);
+            var small = Path.Combine(m_root, "small.img");
+            File.WriteAllBytes(small, new byte[10]);
             using (var copier = Copy(big, ImageTarget(0), stop: true))
+            {
                 Assert.Equal(StreamCopierStatus.Canceled, copier.Status);
+                Assert.True(copier.SelectSource(small));  // a new copy after a stop runs to its end
+                Assert.True(copier.Start());
+                for (int i = 0; i < 500 && copier.Status != StreamCopierStatus.CompletedSuccessfull; i++)
+                    Thread.Sleep(20);
+                Assert.Equal(StreamCopierStatus.CompletedSuccessfull, copier.Status);
+            }
 
             var bin = Path.Combine(m_root, "disk.bin");
             File.WriteAllBytes(bin, new byte[10]);
@@ -173,14 +182,20 @@ namespace GarraRa.Tests.StickMaker
                 Assert.True(device.LockVolume());
                 Assert.True(device.DismountVolume());
                 Assert.True(device.SaveEjectVolume());
-                Assert.True(device.AllowMediaRemoval(true));  // sends 1: removal is prevented
+                Assert.True(device.SaveDismountVolume());
+                Assert.True(device.AllowMediaRemoval(false));  // sends 1: removal is prevented
                 Assert.False(device.EjectDrive());
+                Assert.True(device.AllowMediaRemoval(true));
+                Assert.True(device.EjectDrive());
             }
             using (var missing = new Win32Device(Path.Combine(m_root, "none"), FileAccess.ReadWrite))
             {
                 Assert.False(missing.IsOpen);
                 Assert.False(missing.LockVolume());
+                Assert.False(missing.SaveDismountVolume());
             }
+            using (var unnamed = new Win32Device(null, FileAccess.Read))
+                Assert.False(unnamed.IsOpen);
         }
     }
 }
