@@ -158,7 +158,7 @@ public static class GraphicTools
     }
     public static void DrawRoundedRectangle(Graphics g, Rectangle r, int d, Pen pen, Brush brush, Corner roundedCorners)
     {
-        if (!MAColorTable.AllowRoundedCorners)
+        if (!MAColorTable.AllowRoundedCorners || d < 2)
         {
             if (brush != null)
                 g.FillRectangle(brush, r);
@@ -222,6 +222,7 @@ public static class GraphicTools
             if (pen != null)
                 g.DrawPath(pen, gp);
         }
+        gp.Dispose();
     }
 
     /// <summary>
@@ -240,6 +241,8 @@ public static class GraphicTools
             g.FillRectangle(backBrush, r);
             g.DrawLine(forePen, new Point(-1, size), new Point(size, -1));
         }
-        return new TextureBrush(slashBitmap);
+        var brush = new TextureBrush(slashBitmap);
+        slashBitmap.Dispose();
+        return brush;
     }
 }

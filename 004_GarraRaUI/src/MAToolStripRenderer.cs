@@ -204,6 +204,11 @@ namespace GarraRa.UI
 			{
 				GraphicTools.DrawRoundedRectangle(e.Graphics, rect, 8, MAColorTable.BorderPen);
 			}
+			ToolStripSplitButton splitButton = e.Item as ToolStripSplitButton;
+			if (splitButton != null)
+			{
+				DrawArrow(new ToolStripArrowRenderEventArgs(e.Graphics, splitButton, splitButton.DropDownButtonBounds, MAColorTable.ToolStripDropDownArrowColor, ArrowDirection.Down));
+			}
 		}
 	}
 }

@@ -281,7 +281,15 @@ namespace GarraRa.UI.Actions
 		void RestoreToolStripPanel(ToolStripPanel panel, List<ActionStrip> config)
 		{
 			panel.SuspendLayout ();
+			var oldStrips = new Control[panel.Controls.Count];
+			panel.Controls.CopyTo (oldStrips, 0);
 			panel.Controls.Clear();
+			foreach (var oldStrip in oldStrips)
+			{
+				if (oldStrip is ToolStrip)
+					RemoveToolStripItems (((ToolStrip) oldStrip).Items);
+				oldStrip.Dispose ();
+			}
 			
 			foreach (var strip in config)
 			{
@@ -311,6 +319,7 @@ namespace GarraRa.UI.Actions
 
 		public void FillToolStrip(ToolStripItemCollection toolStripItems, List<ActionItem> items)
 		{	
+			RemoveToolStripItems (toolStripItems);
 			toolStripItems.Clear ();
 			foreach (var item in items)
 			{

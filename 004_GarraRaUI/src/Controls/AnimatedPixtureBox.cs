@@ -69,6 +69,7 @@ namespace GarraRa.UI.Controls {
       if (m_backgroundBrush == null) {
         m_backgroundBrush = new SolidBrush(BackColor);
       }
+      e.Graphics.FillRectangle(m_backgroundBrush, e.ClipRectangle);
       if (DesignMode) {
         TextRenderer.DrawText(e.Graphics, "X", Font, new Point(0, 0), ForeColor);
       }
@@ -78,7 +79,6 @@ namespace GarraRa.UI.Controls {
       if (m_framesCount <= 0) {
         return;
       }
-      e.Graphics.FillRectangle(m_backgroundBrush, e.ClipRectangle);
       int w = m_image.Width / m_framesCount;
       int h = m_image.Height;
       var src = new Rectangle(w * m_frame, 0, w, h);

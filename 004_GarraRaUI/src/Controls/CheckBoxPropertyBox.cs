@@ -115,7 +115,7 @@ namespace GarraRa.UI.Controls
                         bool value = Convert.ToBoolean(DataSources.FirstValue);
 
                         if (value != m_checkBox.Checked || m_checkBox.CheckState == CheckState.Indeterminate)
-                            m_checkBox.Checked = value;
+                            m_checkBox.CheckState = value ? CheckState.Checked : CheckState.Unchecked;
                     }
 
                     bool enabled = DataSources.CanWrite;

@@ -437,7 +437,10 @@ namespace GarraRa.UI.Controls
 				}
 				else
 				{
-					SelectedNode = node;
+					SelectedNodesClear();
+					if (eTreeNode != null)
+						SelectedNodeAdd(eTreeNode);
+					OnSelectedElementsChanged();
 				}
 			}
 
@@ -1008,7 +1011,8 @@ namespace GarraRa.UI.Controls
 						if (node != null)
 						{
 							SelectedNodesClear();
-							this.SelectedNode = node;
+							SelectedNodeAdd(node);
+							OnSelectedElementsChanged();
 							return true;
 						}
 					}
@@ -1020,7 +1024,8 @@ namespace GarraRa.UI.Controls
 						if (node != null)
 						{
 							SelectedNodesClear();
-							this.SelectedNode = node;
+							SelectedNodeAdd(node);
+							OnSelectedElementsChanged();
 							return true;
 						}
 					}

@@ -54,7 +54,7 @@ namespace GarraRa.UI.Controls
 			set
 			{
 				m_selectedColor = value;
-				m_selectedColorBrush = null;
+				GarraRa.MyDisposable.Dispose (ref m_selectedColorBrush);
 				UpdateText();
 				OnSelectedValueChanged();
 				Invalidate();

@@ -260,6 +260,8 @@ namespace GarraRa.UI.Controls {
 			// When the selected object is removed, assigning the current index again re-runs the
 			// clamp and re-reads m_items at that position, then raises the change events.
 			if(e.EventType == ListEventType.ItemRemoved && m_selectedItem == e.Item) { SelectedIndex = SelectedIndex; }
+			// An item added or removed before the selected one moves it: the index follows it.
+			else if(m_selectedIndex >= 0 && (m_selectedIndex >= m_items.Count || m_items[m_selectedIndex] != m_selectedItem)) { SelectedIndex = m_items.IndexOf(m_selectedItem); }
 		}
 
 		void ItemClick(object sender, EventArgs e) {

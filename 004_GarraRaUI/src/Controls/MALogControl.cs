@@ -47,6 +47,8 @@ namespace GarraRa.UI.Controls
 
 		protected override void Dispose(bool disposing)
 		{
+			if (m_log != null)
+				m_log.GotLine -= new EventHandler<LogItemEventArgs>(LogGotLine);
 			MyDisposable.Dispose(ref m_timer);
 			MyDisposable.Dispose(ref m_cmsMain);
 			base.Dispose(disposing);
@@ -63,6 +65,8 @@ namespace GarraRa.UI.Controls
 				if (m_log != null)
 					m_log.GotLine-=new EventHandler<LogItemEventArgs>(LogGotLine);
 				m_log = value;
+				m_warningsCount = 0;
+				m_errorsCount = 0;
 				if (m_log != null)
 				{
 					lock( m_log.SyncRoot )

@@ -62,6 +62,7 @@ namespace GarraRa.UI.Controls
 			DimensionsCount = 0;
 			Controls.Clear();
 			GarraRa.MyDisposable.Dispose (ref m_down);
+			if (m_up != null) m_up.Font.Dispose();
 			GarraRa.MyDisposable.Dispose (ref m_up);
 			
 			base.Dispose(disposing);
@@ -465,6 +466,7 @@ namespace GarraRa.UI.Controls
 			{
 				m_decimalPlaces = value;
 				m_formatString = null;
+				UpdateTextFromValue();
 			}
 		}
 		

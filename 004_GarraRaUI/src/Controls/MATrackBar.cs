@@ -322,6 +322,7 @@ namespace GarraRa.UI.Controls
             {
                 m_decimalPlaces = value;
                 m_formatString = null;
+                UpdateTextFromValue();
                 Invalidate();
             }
         }
@@ -426,6 +427,8 @@ namespace GarraRa.UI.Controls
             {
                 m_formatStringFormatString = value;
                 m_formatString = null;
+                UpdateTextFromValue();
+                Invalidate();
             }
         }
 

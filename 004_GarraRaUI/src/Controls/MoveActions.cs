@@ -8,7 +8,7 @@ namespace GarraRa.UI.Controls
         None            = 0x00,
         Previous        = 0x01,
         Next            = 0x02,
-        PreviousSubItem = 0x03,
-        NextSubItem     = 0x04
+        PreviousSubItem = 0x04,
+        NextSubItem     = 0x08
     }
 }

@@ -73,7 +73,11 @@ namespace GarraRa.UI.Controls
         private void ShowMessages()
         {
             SuspendLayout();
+            var oldPanels = new Control[Controls.Count];
+            Controls.CopyTo(oldPanels, 0);
             Controls.Clear();
+            foreach (var oldPanel in oldPanels)
+                oldPanel.Dispose();
             m_lables.Clear();
             foreach (var msg in Messages)
             {

@@ -144,6 +144,8 @@ namespace GarraRa.UI.Controls
                 }
                 else
                 {
+                    m_numericUpDown.Minimum = -999999;
+                    m_numericUpDown.Maximum = 999999;
                     IHasFloats value = null;
                     int dimCount = m_numericUpDown.DimensionsCount;
                     bool[] multiValues = new bool[dimCount];

@@ -36,6 +36,7 @@ namespace GarraRa.UI.Dialogs {
       //
       InitializeComponent();
       cbxUserName.Visible = false;
+      txtPassword.TextBox.UseSystemPasswordChar = true;
 
       pbxUser.Image = SharedImages.GetImage(ToolImageSize._32, SharedImages.Images.MAIMG_ELEMENT_USER);
       // Giving the accept button DialogResult OK makes it close the form with OK, which OnClosing

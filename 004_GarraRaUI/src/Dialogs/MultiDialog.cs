@@ -114,6 +114,7 @@ namespace GarraRa.UI.Dialogs
                     dialog.ClosingDialog(ok);
                 }
             }
+            base.OnClosing(e);
         }
 
         protected override void Dispose( bool disposing )

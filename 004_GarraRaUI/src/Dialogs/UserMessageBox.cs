@@ -251,9 +251,10 @@ namespace GarraRa.UI.Dialogs {
         msgMessages.CopyMessagesToClipboard();
         e.Handled = true;
       }
-      // Return closes the dialog with OK whichever buttons are shown.
-      if (e.KeyCode == Keys.Return)
-        this.DialogResult = DialogResult.OK;
+      // Return clicks the accept button, so the dialog closes with its result; with no accept
+      // button shown, as for Yes/No, it does nothing.
+      if (e.KeyCode == Keys.Return && this.AcceptButton != null)
+        this.AcceptButton.PerformClick();
     }
 
     private void butButtons_ButtonClicked(object sender, ButtonType button) {

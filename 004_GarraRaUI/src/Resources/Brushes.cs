@@ -28,7 +28,9 @@ namespace GarraRa.UI.Resources
                     g.DrawString(text, font, foreBrush, rect.Width, rect.Height /2, format);
                 }
             }
-            return new TextureBrush(img);
+            var brush = new TextureBrush(img);
+            img.Dispose();
+            return brush;
         }
 
         public static Brush MultiValuesBrush

@@ -627,6 +627,7 @@ namespace GarraRa.UI.Resources
 				{
 					AddImageInfo addImageInfo = m_addedImages[image];
 					m_addedImages.Remove(image);
+					m_allImagesByString[addImageInfo.Key].Dispose();
 					m_allImagesByString.Remove(addImageInfo.Key);
 				}
 

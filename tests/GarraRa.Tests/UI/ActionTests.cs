@@ -190,6 +190,7 @@ namespace GarraRa.Tests.UI
                 login.Password = " secret ";
                 Assert.Equal("alice", login.Username);
                 Assert.Equal(" secret ", login.Password);
+                Assert.NotEqual('\0', login.Controls.OfType<MATextBox>().First(t => t.TabIndex == 2).TextBox.PasswordChar);
 
                 login.AvailableUsernames = new[] { "bob", "alice" };
                 Assert.True(userCombo.Visible);

@@ -47,7 +47,8 @@ namespace GarraRa.Tests.UI
             var group = new MAGroupBox { Text = "Group", Location = new Point(0, 60) };
             var image = new MAImageBox { Image = Images.MAIMG_DIALOG_WARNING, Size = new Size(20, 20), Location = new Point(0, 170) };
             var animated = new AnimatedPixtureBox { Image = new Bitmap(64, 16), Location = new Point(30, 170) };
-            using (var form = Ui.Show(text, other, group, image, animated))
+            var still = new AnimatedPixtureBox { BackColor = Color.Red, Location = new Point(60, 170) };
+            using (var form = Ui.Show(text, other, group, image, animated, still))
             {
                 object sender = null;
                 text.TextChanged += (s, e) => sender = s;
@@ -78,6 +79,8 @@ namespace GarraRa.Tests.UI
                 Assert.True(text.TextBox.ReadOnly);
 
                 Assert.Equal(4, animated.FramesCount);
+                using (var painted = Ui.Paint(still))  // no image: the background still fills it
+                    Assert.Equal(Color.Red.ToArgb(), painted.GetPixel(8, 8).ToArgb());
                 foreach (Control control in form.Controls)
                     Ui.Paint(control).Dispose();
             }
@@ -87,6 +90,9 @@ namespace GarraRa.Tests.UI
                 g.FillRectangle(System.Drawing.Brushes.Red, 10, 5, 10, 5);
             Assert.Equal(new Rectangle(10, 5, 10, 5), GraphicTools.GetRealBitmapSize(source));
             Assert.Equal(new Size(16, 16), GraphicTools.CreateThumbnail(source, false, new Size(16, 16), false).Size);
+            using (var g = Graphics.FromImage(source))  // too small a corner: a plain rectangle
+                GraphicTools.DrawRoundedRectangle(g, new Rectangle(0, 0, 9, 9), 1, null, System.Drawing.Brushes.Blue);
+            Assert.Equal(Color.Blue.ToArgb(), source.GetPixel(5, 5).ToArgb());
         }
 
         // U4

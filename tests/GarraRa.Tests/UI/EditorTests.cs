@@ -29,11 +29,13 @@ namespace GarraRa.Tests.UI
                 combo.Items.AddRange(new[] { "alice", "bob", "carol" });
                 combo.SelectedIndex = 7;  // clamped to the last item
                 Assert.Equal("carol", combo.Text);
+                combo.Items.Insert(0, "zed");  // the index follows the selected item
+                Assert.Equal(3, combo.SelectedIndex);
                 combo.Wheel(240);
                 Assert.Equal("alice", combo.SelectedItem);
                 combo.Items.Remove("alice");  // the selection moves on to what is now at its index
                 Assert.Equal("bob", combo.SelectedItem);
-                Assert.Equal(new[] { "index 2", "value carol", "index 0", "value alice", "value bob" }, events);
+                Assert.Equal(new[] { "index 2", "value carol", "index 3", "index 1", "value alice", "value bob" }, events);
                 combo.Items.Clear();
                 Assert.Equal(-1, combo.SelectedIndex);
 
@@ -68,6 +70,8 @@ namespace GarraRa.Tests.UI
                 var fields = numeric.Controls.OfType<MATextBox>().ToArray();
                 Assert.Equal(3, fields.Length);
                 Assert.Equal("10.0", fields[1].Text);
+                numeric.DecimalPlaces = 2;
+                Assert.Equal("10.00", fields[1].Text);
                 fields[2].TextBox.Text = "-2.5";
                 Assert.Equal(-2.5m, numeric.GetValue(2));
                 numeric.SubFocusIndex = 2;
@@ -99,6 +103,8 @@ namespace GarraRa.Tests.UI
                 bar.Wheel(-240);
                 Assert.Equal(6, bar.Value);
                 Assert.Equal(3, changed);
+                bar.DecimalPlaces = 2;
+                Assert.Equal("6.00", typeof(MATrackBar).GetField("m_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(bar));
                 bar.ValueEnumType = typeof(TestMode);
                 Assert.Equal(1, bar.Maximum);
                 Ui.Paint(bar).Dispose();

@@ -22,6 +22,7 @@ namespace GarraRa.Tests.UI
         class ClickTree : ElementTreeView
         {
             public void Click(TreeNode node) { OnAfterSelect(new TreeViewEventArgs(node, TreeViewAction.ByMouse)); }
+            public void RightClick(TreeNode node) { OnMouseDown(new MouseEventArgs(MouseButtons.Right, 1, node.Bounds.X + 2, node.Bounds.Y + 2, 0)); }
         }
 
         // U11
@@ -39,9 +40,13 @@ namespace GarraRa.Tests.UI
                 tree.SelectedElementsChanged += (s, e) => selections++;
                 tree.Click(tree.GetTreeNode(a));
                 Assert.Equal(new IElement[] { a }, tree.GetSelectedElements());
+                Assert.True(tree.DoMoveActions(MoveActions.Next));
+                Assert.Equal(new[] { root.Properties.Children[1] }, tree.GetSelectedElements());
+                tree.RightClick(tree.GetTreeNode(a));  // a node outside the selection
+                Assert.Equal(new IElement[] { a }, tree.GetSelectedElements());
                 tree.SelectElements(root.Properties.Children);
                 Assert.Equal(2, tree.GetSelectedElements().Count());
-                Assert.Equal(1, selections);
+                Assert.Equal(3, selections);
 
                 a.Properties.Title = "a1";
                 new Light("c").Properties.Parent = a;
@@ -194,6 +199,9 @@ namespace GarraRa.Tests.UI
                 messages.EndUpdate();
                 Assert.Equal(new[] { "low disk", "write failed" },
                     messages.Controls.Cast<Control>().Reverse().Select(p => p.Controls.OfType<Label>().Single().Text));
+                var shown = messages.Controls[0];
+                messages.Messages.Add(new UserMessage(MessageType.Info, "done"));
+                Assert.True(shown.IsDisposed);  // the old panels are let go
             }
 
             string title = null;
@@ -205,8 +213,14 @@ namespace GarraRa.Tests.UI
             Assert.Equal(DialogResult.OK, UserMessageBox.Show(null, new System.IO.IOException("no disk")));
             Assert.Equal("Error", title);
 
-            Ui.WhenShown<UserMessageBox>(box => { title = box.Text; box.DialogResult = DialogResult.Yes; });
-            UserMessageBox.Show(null, new[] { new UserMessage(MessageType.Info, "a"), new UserMessage(MessageType.Error, "b") }, ButtonType.YesNo);
+            Ui.WhenShown<UserMessageBox>(box =>
+            {
+                title = box.Text;
+                typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Return) });
+                if (box.DialogResult == DialogResult.None)  // Return gives no result that Yes/No lacks
+                    box.DialogResult = DialogResult.Yes;
+            });
+            Assert.Equal(DialogResult.Yes, UserMessageBox.Show(null, new[] { new UserMessage(MessageType.Info, "a"), new UserMessage(MessageType.Error, "b") }, ButtonType.YesNo));
             Assert.Equal("Notice", title);  // mixed types keep the neutral title
         }
     }

@@ -129,6 +129,16 @@ namespace GarraRa.Tests.UI
                 bar.Value = 75;
                 Assert.Equal(75, a.Level);
             }
+
+            var beam = Editor<TrackBarPropertyBox>((int)UiProp.Beam, new Light("b") { Beam = Beam.Wash }[UiProp.Beam]);
+            using (Ui.Show(beam))
+            {
+                var source = beam.DataSources[0];
+                beam.DataSources.Clear();  // an empty selection, then a new one
+                beam.DataSources.Add(source);
+                Assert.Equal(2, Inner<MATrackBar>(beam).Maximum);
+                Assert.Equal(2, Inner<MATrackBar>(beam).Value);
+            }
         }
 
         // U22: text, label and the read-only default box
@@ -169,6 +179,9 @@ namespace GarraRa.Tests.UI
                 fields.SetValue(2, 7);
                 Assert.Equal(new Vector3(1, 2, 7), a.Position);
                 Assert.Equal(new Vector3(1, 5, 7), b.Position);
+                position.DataSources.Clear();  // an empty selection, then a new one
+                position.DataSources.Add(a[TestProp.Position]);
+                Assert.Equal(7, fields.GetValue(2));
 
                 var angles = Inner<MANumericUpDown>(rotation);
                 angles.SetValue(1, 90);  // degrees in the current rotation unit
@@ -198,6 +211,9 @@ namespace GarraRa.Tests.UI
                 Assert.Equal(CheckState.Indeterminate, Inner<CheckBox>(check).CheckState);
                 Inner<MANumericUpDown>(vector).SetValue(0, 4);
                 Assert.Equal(4f, a.Position.X);
+                vector.DataSources.Clear();
+                vector.DataSources.Add(a[TestProp.Position]);
+                Assert.Equal(4, Inner<MANumericUpDown>(vector).GetValue(0));
             }
         }
     }

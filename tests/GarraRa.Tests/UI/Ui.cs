@@ -50,7 +50,10 @@ namespace GarraRa.Tests.UI
         [PropertyType("Serial", typeof(string), UiHint = PropertyTypeUIHint.Label)] Serial = 2004,
         [PropertyType("Installed", typeof(DateTime))] Installed = 2005,
         [PropertyType("Aim", typeof(GarraRa.Media.PanTiltRotation), UnitClass = GarraRa.Media.UnitClass.Rotation)] Aim = 2006,
+        [PropertyType("Beam", typeof(Beam), UiHint = PropertyTypeUIHint.TrackBar)] Beam = 2007,
     }
+
+    public enum Beam { Spot, Flood, Wash }
 
     // An element type with a boolean property, as a caller of the UI library registers it.
     public class Light : Element
@@ -77,6 +80,7 @@ namespace GarraRa.Tests.UI
         [BoundPropertyItem((int)UiProp.Serial)] public string Serial { get; set; }
         [BoundPropertyItem((int)UiProp.Installed, typeof(DateTime))] public DateTime Installed { get; set; }
         [BoundPropertyItem((int)UiProp.Aim, typeof(GarraRa.Media.PanTiltRotation))] public GarraRa.Media.PanTiltRotation Aim { get; set; }
+        [BoundPropertyItem((int)UiProp.Beam, typeof(Beam))] public Beam Beam { get; set; }
 
         public static Light Tree(params string[] titles)
         {

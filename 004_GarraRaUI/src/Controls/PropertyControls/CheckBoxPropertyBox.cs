@@ -103,7 +103,7 @@ namespace GarraRa.UI.Controls.PropertyControls {
 					} else {
 						//Single-value
 						bool val = Convert.ToBoolean(DataSources.FirstValue);
-						if(val != m_checkBox.Checked || m_checkBox.CheckState == CheckState.Indeterminate) { m_checkBox.Checked = val;	}
+						if(val != m_checkBox.Checked || m_checkBox.CheckState == CheckState.Indeterminate) { m_checkBox.CheckState = val ? CheckState.Checked : CheckState.Unchecked;	}
 					}
 
 					//Check may write

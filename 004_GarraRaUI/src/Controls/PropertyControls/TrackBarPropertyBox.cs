@@ -151,6 +151,10 @@ namespace GarraRa.UI.Controls.PropertyControls
                         m_trackBar.Minimum = Convert.ToDecimal(UnitManager.GlobalManager.ToUiUnit(this.PropertyType.UnitClass, Convert.ToSingle(min)));
                         m_trackBar.Maximum = Convert.ToDecimal(UnitManager.GlobalManager.ToUiUnit(this.PropertyType.UnitClass, Convert.ToSingle(max)));
                     }
+                    else
+                    {
+                        m_trackBar.ValueEnumType = this.PropertyType.ValueType;
+                    }
 
                     var value = DataSources.Value;
                     if (value == MultiValues.Value)

@@ -137,6 +137,8 @@ namespace GarraRa.UI.Controls.PropertyControls
 					}
 					else
 					{
+						m_numericUpDown.Minimum = -999999;
+						m_numericUpDown.Maximum = 999999;
 						IHasFloats value = null; // sample value
 	
 						int dims = m_numericUpDown.DimensionsCount;
