@@ -227,12 +227,12 @@ namespace GarraRa.Tests.Core
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()));
             File.WriteAllText(Path.Combine(dir.FullName, "show10.xml"), "");
             File.WriteAllText(Path.Combine(dir.FullName, "show9.xml"), "");
-            var folder = new IxneRa(Lamp.GroupType, dir);
+            var folder = new DirectoryElement(Lamp.GroupType, dir);
             foreach (var file in dir.GetFiles())
-                folder.Properties.Children.InsertSorted(new SymeLio(Lamp.LampType, file));
+                folder.Properties.Children.InsertSorted(new FileElement(Lamp.LampType, file));
             Assert.Equal("show9.xml,show10.xml", Titles(folder.Properties.Children));
             Assert.Equal(dir.Name, folder.Properties.Title);
-            var first = (SymeLio)folder.Properties.Children[0];
+            var first = (FileElement)folder.Properties.Children[0];
             Assert.Equal(Path.Combine(dir.FullName, "show9.xml"), first.FullName);
             Assert.Equal("show9.xml", first.FileInfo.Name);
             dir.Delete(true);

@@ -3,11 +3,11 @@ using GarraRa.Props;
 
 namespace GarraRa.IO
 	{
-	public class IxneRa : NorbeTra
+	public class DirectoryElement : FileSystemElement
 		{
 		System.IO.DirectoryInfo m_directoryInfo;
 
-		public IxneRa(int elementTypeID, DirectoryInfo directoryInfo)
+		public DirectoryElement(int elementTypeID, DirectoryInfo directoryInfo)
 			: base(elementTypeID, directoryInfo)
 			{
 			m_directoryInfo = directoryInfo;

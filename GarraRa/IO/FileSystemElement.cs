@@ -4,9 +4,9 @@ using GarraRa.Props;
 
 namespace GarraRa.IO
 	{
-	public abstract class NorbeTra : Element
+	public abstract class FileSystemElement : Element
 		{
-		public NorbeTra(int elementTypeID, FileSystemInfo fileSystemInfo)
+		public FileSystemElement(int elementTypeID, FileSystemInfo fileSystemInfo)
 			: base(elementTypeID)
 			{
 			m_fileSystemInfo = fileSystemInfo;

@@ -3,11 +3,11 @@ using GarraRa.Props;
 
 namespace GarraRa.IO
 	{
-	public class SymeLio : NorbeTra
+	public class FileElement : FileSystemElement
 		{
 		FileInfo m_fileInfo;
 
-		public SymeLio(int elementTypeID, FileInfo fileInfo)
+		public FileElement(int elementTypeID, FileInfo fileInfo)
 			: base(elementTypeID, fileInfo)
 			{
 			m_fileInfo = fileInfo;
