@@ -7,10 +7,4 @@ namespace GarraRa.Net
         CC,
         BCC
     }
-
-    public enum SendStatus
-    {
-        Ok,
-        Cancel
-    }
 }

@@ -1,0 +1,8 @@
+namespace GarraRa.Net
+{
+    public enum SendStatus
+    {
+        Ok,
+        Cancel
+    }
+}
