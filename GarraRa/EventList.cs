@@ -65,14 +65,14 @@ namespace GarraRa
 
         public void RemoveAt(int index)
         {
-            object item;
+            T item;
             lock (SyncRoot)
             {
                 item = m_items[index];
                 UnregisterItem(item);
                 m_items.RemoveAt(index);
             }
-            OnChange((T)item, ListEventType.ItemRemoved);
+            OnChange(item, ListEventType.ItemRemoved);
         }
 
         public T this[int index]
@@ -84,7 +84,7 @@ namespace GarraRa
             }
             set
             {
-                object item;
+                T item;
                 lock (SyncRoot)
                 {
                     item = m_items[index];
@@ -95,7 +95,7 @@ namespace GarraRa
                     RegisterItem(value);
                     m_items[index] = value;
                 }
-                OnChange((T)item, ListEventType.ItemRemoved);
+                OnChange(item, ListEventType.ItemRemoved);
                 OnChange(value, ListEventType.ItemAdded);
             }
         }
@@ -173,10 +173,10 @@ namespace GarraRa
                 T[] items = m_items.ToArray();
                 m_items.Clear();
 
-                foreach (object item in items)
+                foreach (T item in items)
                 {
                     UnregisterItem(item);
-                    OnChange((T)item, ListEventType.ItemRemoved);
+                    OnChange(item, ListEventType.ItemRemoved);
 
                     if (disposeObjects)
                     {

@@ -27,10 +27,10 @@ namespace GarraRa
                 return value.ToString();
             }
 
-            object[] attribs = (MyDescriptionAttribute[])fieldInfo.GetCustomAttributes(typeof(MyDescriptionAttribute), false);
+            MyDescriptionAttribute[] attribs = (MyDescriptionAttribute[])fieldInfo.GetCustomAttributes(typeof(MyDescriptionAttribute), false);
             if (attribs.Length > 0)
             {
-                return (attribs[0] as MyDescriptionAttribute).Name;
+                return attribs[0].Name;
             }
             else
             {

@@ -22,10 +22,10 @@ namespace GarraRa
                 return value.ToString();
             }
 
-            object[] attribs = (MyInfoAttribute[])fieldInfo.GetCustomAttributes(typeof(MyInfoAttribute), false);
+            MyInfoAttribute[] attribs = (MyInfoAttribute[])fieldInfo.GetCustomAttributes(typeof(MyInfoAttribute), false);
             if (attribs.Length > 0)
             {
-                return (attribs[0] as MyInfoAttribute).Value;
+                return attribs[0].Value;
             }
             else
             {

@@ -286,11 +286,11 @@ namespace GarraRa
 		}
 
 		public static string ByteArrayToHex(byte[] data) {
-			StringBuilder data2 = new StringBuilder ();
+			StringBuilder hex = new StringBuilder ();
 			foreach (byte b in data) {
-				data2.Append(b.ToString("x2"));
+				hex.Append(b.ToString("x2"));
 			}
-			return data2.ToString();
+			return hex.ToString();
 		}
 
 		/// <summary>

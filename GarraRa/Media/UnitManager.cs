@@ -33,8 +33,7 @@ namespace GarraRa.Media {
 		}
 
 		public static Unit GetUnit(UnitType unitType) {
-			var result = s_allUnits[(int)unitType];
-			return result;
+			return s_allUnits[(int)unitType];
 		}
 
 		private static UnitManager s_globalManager = new UnitManager();

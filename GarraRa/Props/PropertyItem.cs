@@ -62,7 +62,7 @@ namespace GarraRa.Props
         }
 
         /// <summary>
-        /// Element, welches diese Eigenschaft besitzt. Der besitzer wird durch PropertyItemList gesetzt.
+        /// Element, welches diese Eigenschaft besitzt. Der besitzer wird durch PropertyList gesetzt.
         /// </summary>
         public IElement Owner
         {

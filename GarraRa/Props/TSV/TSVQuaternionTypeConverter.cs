@@ -29,10 +29,10 @@ namespace GarraRa.Props.TSV
             // their present values.
             Vector3 work = ((Quaternion)dest.Value).ToEulerAngle();
 
-            IHasFloats value = (IHasFloats)work;
+            IHasFloats value = work;
             TsvReadResult readResult = TSVHasFloatsTypeConverter.ReadIHasFloats(value, source, dest.PropertyType.UnitClass, unitManager);
             // Copying back from value keeps the edits whether Vector3 is a value type boxed by the
-            // cast above or a reference type.
+            // assignment above or a reference type.
             work = (Vector3)value;
 
             if (readResult != TsvReadResult.Error)
@@ -47,7 +47,7 @@ namespace GarraRa.Props.TSV
         {
             Vector3 work = ((Quaternion)source.Value).ToEulerAngle();
 
-            IHasFloats value = (IHasFloats)work;
+            IHasFloats value = work;
             TSVHasFloatsTypeConverter.WriteIHasFloats(value, dest, source.PropertyType.UnitClass, unitManager);
         }
     }
