@@ -16,7 +16,7 @@ namespace GarraRa.IO
             var items = new List<T>();
             for (uint i = 0; i < cnt; ++i)
             {
-                var item = default(T) != null ? default(T) : Activator.CreateInstance<T>();
+                var item = new T();
                 item.BinaryRead(reader);
                 items.Add(item);
             }

@@ -90,13 +90,13 @@ namespace GarraRa.Media
             {
                 // singularity at north pole
                 var bank = 2 * (float)Math.Atan2(m_x, m_w);
-                return new Vector3(0, (float)bank, (float)(Math.PI / 2));
+                return new Vector3(0, bank, (float)(Math.PI / 2));
             }
             if (test < -0.499 * unit)
             {
                 // singularity at south pole
                 var bank = -2 * (float)Math.Atan2(m_x, m_w);
-                return new Vector3(0, (float)bank, -(float)(Math.PI / 2));
+                return new Vector3(0, bank, -(float)(Math.PI / 2));
             }
 
             var heading = Math.Atan2(2 * m_x * m_w - 2 * m_y * m_z, -sqx + sqy - sqz + sqw);
