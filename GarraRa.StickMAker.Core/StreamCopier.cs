@@ -228,7 +228,7 @@ namespace GarraRa.StickMAker.Core
 		/// returns null, which Run treats as SourceFailed. The extension comparison is
 		/// case-sensitive.
 		/// </summary>
-		private Stream OpenCockedFile(string fileName, ref Int64 outTotalFileSize)
+		private Stream OpenSourceStream(string fileName, ref Int64 outTotalFileSize)
 		{
 			System.IO.Stream sourceStream = null;
 
@@ -294,7 +294,7 @@ namespace GarraRa.StickMAker.Core
 			{
 				// m_totalSizeBytes is passed by ref, so SourceLength reflects the opened source while
 				// copying.
-				dataStream = OpenCockedFile(m_sourceFileName, ref m_totalSizeBytes);
+				dataStream = OpenSourceStream(m_sourceFileName, ref m_totalSizeBytes);
 				if (dataStream == null)
 				{
 					ChangeStatus(StreamCopierStatus.SourceFailed);
