@@ -448,15 +448,15 @@ namespace GarraRa.UI.Controls
             {
                 if (SelectedElements.Count > 0)
                 {
-                    List<IElement> dragalbeList = new List<IElement>(m_selectedElements.Count);
+                    List<IElement> draggableList = new List<IElement>(m_selectedElements.Count);
                     foreach (var item in m_selectedElements)
                     {
                         if (item.Properties.AllowDrag)
                         {
-                            dragalbeList.Add(item);
+                            draggableList.Add(item);
                         }
                     }
-                    this.DoDragDrop(dragalbeList.ToArray(), DragDropEffects.All);
+                    this.DoDragDrop(draggableList.ToArray(), DragDropEffects.All);
                 }
             }
         }

@@ -359,10 +359,10 @@ namespace GarraRa.UI.Controls
 				var node = e.Node as ElementTreeNode;
 				if (node != null)
 				{
-					var mutliItemSelect = m_multiSelect && UserInput.KeyControlIsDown;
+					var multiItemSelect = m_multiSelect && UserInput.KeyControlIsDown;
 					var rangeItemsSelect = m_multiSelect && UserInput.KeyShiftIsDown && m_selectedElements.Count > 0;
 
-					if (mutliItemSelect)
+					if (multiItemSelect)
 					{
 						if (node.SelectedState == SelectedState.Full)
 							SelectedNodeRemove(node);

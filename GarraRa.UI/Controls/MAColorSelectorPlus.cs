@@ -44,14 +44,6 @@ public class MAColorSelectorPlus : Control
         OnSizeChanged(null);
     }
 
-    // Remarks:
-    //     Releases the unmanaged resources used by the System.Windows.Forms.Control and
-    //     its child controls and optionally releases the managed resources.
-    //
-    // Parameters:
-    //   disposing:
-    //     true to release both managed and unmanaged resources; false to release only
-    //     unmanaged resources.
     protected override void Dispose(bool disposing)
     {
         Controls.Clear();
@@ -192,12 +184,6 @@ public class MAColorSelectorPlus : Control
         m_colorSelector.ShowDialog();
     }
 
-    // Remarks:
-    //     Raises the System.Windows.Forms.Control.SizeChanged event.
-    //
-    // Parameters:
-    //   e:
-    //     An System.EventArgs that contains the event data.
     protected override void OnSizeChanged(EventArgs e)
     {
         base.OnSizeChanged(e);

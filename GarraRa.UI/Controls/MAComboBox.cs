@@ -172,10 +172,10 @@ namespace GarraRa.UI.Controls {
 				//Fill the list
 				Items.Clear();
 				if(m_enumEnumerable != null) {
-					foreach(Enum value2 in m_enumEnumerable) {
+					foreach(Enum enumValue in m_enumEnumerable) {
 						// The wrappers show a descriptive name as text but still match the raw
 						// enum value in Equals, which is what the SelectedEnum lookup relies on.
-						Items.Add(new EnumComboBoxItem(value2));
+						Items.Add(new EnumComboBoxItem(enumValue));
 					}
 				}
 			}

@@ -17,13 +17,9 @@ namespace GarraRa.UI.Controls {
 	/// <summary> A <see cref="ContextMenuStrip" /> that has commands for specific <see cref="SelectedElements" />. </summary>
 	public class SlaveContextMenu : ContextMenuStrip {
 		SelectedElements m_selectedElements;
-		EventHandler m_beforeUpdateMenuItems;
 
 		/// <summary> Occurs before the menu items are updated. </summary>
-		public event EventHandler BeforeUpdateMenuItems {
-			add { m_beforeUpdateMenuItems = (EventHandler)Delegate.Combine(m_beforeUpdateMenuItems, value); }
-			remove { m_beforeUpdateMenuItems = (EventHandler)Delegate.Remove(m_beforeUpdateMenuItems, value); }
-		}
+		public event EventHandler BeforeUpdateMenuItems;
 
 		/// <summary> Creates a new <see cref="SlaveContextMenu" /> without selected elements. </summary>
 		public SlaveContextMenu() : this(null) { }
@@ -41,7 +37,7 @@ namespace GarraRa.UI.Controls {
 		}
 
 		void OnBeforeUpdateMenuItems() {
-			if(m_beforeUpdateMenuItems != null) { m_beforeUpdateMenuItems(this, EventArgs.Empty); }
+			if(BeforeUpdateMenuItems != null) { BeforeUpdateMenuItems(this, EventArgs.Empty); }
 		}
 
 		/// <summary> Updates all the <see cref="ToolStrip.Items" /> in this menu strip. </summary>

@@ -59,21 +59,17 @@ namespace GarraRa.UI.Controls {
 		}
 
 		int m_colIndex;
-		EventHandler m_itemChanged;
 
 		/// <summary>
 		/// Raised only by the ColIndex setter, and on every assignment, even when the value is
 		/// unchanged.
 		/// </summary>
 		void OnItemChanged() {
-			if(m_itemChanged != null) { m_itemChanged(this, EventArgs.Empty); }
+			if(ItemChanged != null) { ItemChanged(this, EventArgs.Empty); }
 		}
 
 		/// <summary> Raises the <see cref="IEventItem.ItemChanged" /> event. </summary>
-		public event EventHandler ItemChanged {
-			add { m_itemChanged = (EventHandler)Delegate.Combine(m_itemChanged, value); }
-			remove { m_itemChanged = (EventHandler)Delegate.Remove(m_itemChanged, value); }
-		}
+		public event EventHandler ItemChanged;
 
 		/// <summary> Gets or sets the index of the column this <see cref="TreeViewColumn" /> is represented at. </summary>
 		public int ColIndex {

@@ -107,11 +107,11 @@ namespace GarraRa.UI.Controls.PropertyControls {
 					}
 
 					//Check may write
-					bool et = DataSources.CanWrite;
+					bool canWrite = DataSources.CanWrite;
 					// Each check box property is written only when it differs, which avoids
 					// raising change events that would do nothing.
-					if(m_checkBox.Enabled != et) {
-						m_checkBox.Enabled = et;
+					if(m_checkBox.Enabled != canWrite) {
+						m_checkBox.Enabled = canWrite;
 					}
 				}
 			} finally {

@@ -19,11 +19,11 @@ namespace GarraRa.UI.Controls.PropertyControls
     /// </summary>
     public class ComboPropertyBox : PropertyItemControlBase
     {
+        private MAComboBox m_comboBox;
         /// <summary>
         /// Set when the sources change during a batch update; EndUpdate uses it to refresh once at
         /// the end.
         /// </summary>
-        private MAComboBox m_comboBox;
         private bool m_needUpdate;
         /// <summary>
         /// True while UpdateValue writes to the combo, so the SelectedIndexChanged events it raises

@@ -90,8 +90,8 @@ namespace GarraRa.UI.Controls.PropertyControls
                     object mini = DataSources.Minimum;
                     object maxi = DataSources.Maximum;
 
-                    m_numericUpDown.Minimum = mini == null ? decimal.MinValue : (decimal)(float)UnitManager.GlobalManager.ToUiUnit(base.PropertyType.UnitClass, Convert.ToSingle(mini));
-                    m_numericUpDown.Maximum = maxi == null ? decimal.MaxValue : (decimal)(float)UnitManager.GlobalManager.ToUiUnit(base.PropertyType.UnitClass, Convert.ToSingle(maxi));
+                    m_numericUpDown.Minimum = mini == null ? decimal.MinValue : (decimal)UnitManager.GlobalManager.ToUiUnit(PropertyType.UnitClass, Convert.ToSingle(mini));
+                    m_numericUpDown.Maximum = maxi == null ? decimal.MaxValue : (decimal)UnitManager.GlobalManager.ToUiUnit(PropertyType.UnitClass, Convert.ToSingle(maxi));
 
                     object val = DataSources.Value;
 
@@ -109,12 +109,12 @@ namespace GarraRa.UI.Controls.PropertyControls
 
                     if (val != null)
                     {
-                        m_numericUpDown.Value = (decimal)(float)UnitManager.GlobalManager.ToUiUnit(base.PropertyType.UnitClass, Convert.ToSingle(val));
+                        m_numericUpDown.Value = (decimal)UnitManager.GlobalManager.ToUiUnit(PropertyType.UnitClass, Convert.ToSingle(val));
                     }
 
                     m_numericUpDown.ReadOnly = !DataSources.CanWrite;
                     m_numericUpDown.Enabled = true;
-                    m_numericUpDown.Increment = (decimal)(float)this.PropertyType.DefaultStep;
+                    m_numericUpDown.Increment = (decimal)this.PropertyType.DefaultStep;
                 }
             }
             finally
@@ -145,9 +145,9 @@ namespace GarraRa.UI.Controls.PropertyControls
                 return;
             }
 
-            float newval = (float)(float)m_numericUpDown.Value;
+            float newval = (float)m_numericUpDown.Value;
 
-            newval = UnitManager.GlobalManager.FromUiUnit(base.PropertyType.UnitClass, newval);
+            newval = UnitManager.GlobalManager.FromUiUnit(PropertyType.UnitClass, newval);
             object val = Convert.ChangeType(newval, DataSources.PropertyType.ValueType);
             DataSources.Value = val;
 

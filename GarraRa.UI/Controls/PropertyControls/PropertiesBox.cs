@@ -39,9 +39,9 @@ namespace GarraRa.UI.Controls.PropertyControls
         void GlobalManager_UnitChanged(object sender, EventArgs e)
         {
             BeginUpdate();
-            foreach (PropertyItemControlBase treeview in m_controls.Values)
+            foreach (PropertyItemControlBase property in m_controls.Values)
             {
-                treeview.UpdateLabelText();
+                property.UpdateLabelText();
             }
             ForceUpdate();
             EndUpdate();
